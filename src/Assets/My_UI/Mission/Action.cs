@@ -1,0 +1,204 @@
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+[Serializable]
+public class Action
+{
+	public enum eAction
+	{
+		activateNode,
+		showDialog,
+		setStep,
+		defeat,
+		victory,
+		showDialogVO,
+		showDialogAndVictory,
+		setUnitNeutral,
+		moveUnitTo,
+		removeUnit,
+		deactivateNode,
+		healUnit,
+		none,
+		changeFriendToPlayer,
+		changeNeutralToPlayer,
+		changeNeutralToFriend,
+		changeNeutralToEnemy,
+		extendEnemyViewRange,
+		look_at_unitID
+	}
+
+	public Action.eAction action;
+
+	public int id;
+
+	public string str;
+
+	public GameObject go;
+
+	public AudioClip clip;
+
+	public virtual void Execute()
+	{
+		Action.eAction eAction = this.action;
+		if (eAction == Action.eAction.showDialogVO)
+		{
+			Dialogue.Show(this.str, this.clip);
+		}
+		else if (eAction == Action.eAction.showDialog)
+		{
+			Dialogue.Show(this.str);
+		}
+		else if (eAction == Action.eAction.showDialogAndVictory)
+		{
+			Dialogue.ShowVictory(this.str);
+		}
+		else if (eAction == Action.eAction.activateNode)
+		{
+			if (null != this.go)
+			{
+				this.go.SendMessage("ActiveNode");
+			}
+		}
+		else if (eAction == Action.eAction.deactivateNode)
+		{
+			if (null != this.go)
+			{
+				this.go.SendMessage("DeactiveNode");
+			}
+		}
+		else if (eAction == Action.eAction.setStep)
+		{
+			Mission.step = this.id;
+		}
+		else if (eAction == Action.eAction.defeat)
+		{
+			UI_Victory.Defeat();
+		}
+		else if (eAction == Action.eAction.victory)
+		{
+			Mission.StopLogic();
+			UI_Victory.Victory();
+		}
+		else
+		{
+			Unit unitByID;
+			if (eAction == Action.eAction.setUnitNeutral)
+			{
+				unitByID = UnitManager.GetUnitByID(this.id);
+				if (null != unitByID)
+				{
+					unitByID.SetParty(eParty.neutral);
+				}
+			}
+			else if (eAction == Action.eAction.moveUnitTo)
+			{
+				unitByID = UnitManager.GetUnitByID(this.id);
+				if (null != unitByID)
+				{
+					unitByID.MoveTo(this.go.transform.position);
+				}
+			}
+			else if (eAction == Action.eAction.removeUnit)
+			{
+				unitByID = UnitManager.GetUnitByID(this.id);
+				if (null != unitByID)
+				{
+					Object.Destroy(unitByID.gameObject);
+				}
+			}
+			else if (eAction == Action.eAction.healUnit)
+			{
+				unitByID = UnitManager.GetUnitByID(this.id);
+				if (null != unitByID)
+				{
+					unitByID.Heal(unitByID.GetMaxHeal());
+				}
+			}
+			else if (eAction == Action.eAction.changeFriendToPlayer)
+			{
+				UnitManager.ChangeParty(eParty.friend, eParty.player);
+			}
+			else if (eAction == Action.eAction.changeNeutralToPlayer)
+			{
+				UnitManager.ChangeParty(eParty.neutral, eParty.player);
+				CameraMove.UpdateBoundaries();
+			}
+			else if (eAction == Action.eAction.changeNeutralToFriend)
+			{
+				UnitManager.ChangeParty(eParty.neutral, eParty.friend);
+				CameraMove.UpdateBoundaries();
+			}
+			else if (eAction == Action.eAction.changeNeutralToEnemy)
+			{
+				UnitManager.ChangeParty(eParty.neutral, eParty.enemy);
+			}
+			else if (eAction == Action.eAction.extendEnemyViewRange)
+			{
+				UnitManager.ExtendViewRange(eParty.enemy);
+			}
+			else if (eAction == Action.eAction.look_at_unitID && (null != (unitByID = UnitManager.GetUnitByID(this.id))))
+			{
+				CameraMove.LookAt(unitByID.transform.position);
+			}
+		}
+	}
+
+	public virtual void CheckData()
+	{
+		Action.eAction eAction = this.action;
+		if (eAction == Action.eAction.showDialog)
+		{
+			if (string.IsNullOrEmpty(this.str))
+			{
+				UnityEngine.Debug.LogError("brak dialogu: " + this.str);
+			}
+			else if (!Trl.Has(this.str))
+			{
+				UnityEngine.Debug.LogError("brak dialogu: " + this.str);
+			}
+		}
+		else if (eAction == Action.eAction.deactivateNode || eAction == Action.eAction.activateNode)
+		{
+			if (null == this.go)
+			{
+				UnityEngine.Debug.LogError("brak node to activate");
+			}
+		}
+		else if (eAction == Action.eAction.setStep)
+		{
+			int num = 0;
+			if (!int.TryParse(this.str, out num))
+			{
+				UnityEngine.Debug.LogError("zly step num: " + this.str);
+			}
+		}
+		else
+		{
+			Unit unitByID;
+			if (eAction != Action.eAction.setUnitNeutral && eAction != Action.eAction.healUnit && eAction != Action.eAction.removeUnit)
+			{
+				if (eAction == Action.eAction.moveUnitTo)
+				{
+					unitByID = UnitManager.GetUnitByID(this.id);
+					if (null == unitByID)
+					{
+						UnityEngine.Debug.LogError("brak unita o id: " + this.id);
+					}
+					if (null == this.go)
+					{
+						UnityEngine.Debug.LogError("brak obiektu w akcji: " + this.action);
+					}
+				}
+			}
+			else
+			{
+				unitByID = UnitManager.GetUnitByID(this.id);
+				if (null == unitByID)
+				{
+					UnityEngine.Debug.LogError("brak unita o id: " + this.id);
+				}
+			}
+		}
+	}
+}

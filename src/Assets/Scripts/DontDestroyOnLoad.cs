@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class DontDestroyOnLoad : MonoBehaviour
+{
+	public DontDestroyOnLoad()
+	{
+	}
+
+	public virtual void Start()
+	{
+		UnityEngine.Object.DontDestroyOnLoad(gameObject);
+	}
+}

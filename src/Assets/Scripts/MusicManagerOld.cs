@@ -1,0 +1,277 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using System.Collections.Generic;
+using System;
+using UnityScript.Lang;
+
+[Serializable]
+public class MusicManagerOld : MonoBehaviour
+{
+    public string playingNow;
+    public int phraseIndex;
+
+
+    private Phrase[] phrases; 
+    private Song[] songs; 
+
+    public int playSongNum;
+    public AudioSource[] audios;
+    public TextAsset songsFile;
+    public TextAsset phrasesFile;
+
+    private Phrase phrase;
+    Song song;
+
+    private ClipData[] clips;
+    int clipsNum;
+
+    int index;
+    int currentSong;
+
+    private bool playing;
+
+    [NonSerialized]
+    static MusicManagerOld instance;
+
+    public MusicManagerOld()
+    {
+        playingNow = String.Empty;
+        playSongNum = -1;
+    }
+    public virtual void Awake()
+    {
+        if (instance != null)
+        {
+            UnityEngine.MonoBehaviour.Destroy(this.gameObject as UnityEngine.Object);
+            return;
+        }
+
+        instance = this;
+        MonoBehaviour.DontDestroyOnLoad(this.gameObject as UnityEngine.Object);
+
+        clips = new ClipData[64];
+        clipsNum = 0;
+
+        LoadPhrasesFromFile();
+        LoadSongsFromFile();
+    }
+    public virtual void Start()
+    {
+        MUI_data.Set(eSlider.Music, true);
+        MUI_data.SetFloat(eSlider.Music, 1);
+        Play();
+        StartCoroutine(Idle());
+    }
+
+    public virtual void LoadSongsFromFile()
+    {
+        string[] lines = songsFile.text.Split("#"[0]);
+
+        songs = new Song[Extensions.get_length(lines) - 1];
+        for (int i = 0; i < Extensions.get_length(songs); i++)
+        {
+            songs[i] = new Song();
+            songs[i].Initialize(lines[i + 1]);
+        }
+    }
+
+    public virtual void LoadPhrasesFromFile()
+    {
+        string[] lines = phrasesFile.text.Split("#"[0]);
+        phrases = new Phrase[Extensions.get_length(lines) - 1];
+        for (int i = 0; i < Extensions.get_length(phrases); i++)
+        {
+            phrases[i] = new Phrase();
+            phrases[i].Initialize(lines[i + 1]);
+        }
+    }
+
+    public virtual void Play()
+    {
+        Play(playSongNum);
+    }
+
+    //static
+    public static void PlaySong(int i)
+    {
+        if (!instance)
+            return;
+
+        instance.Play(i);
+    }
+
+    //non static
+    public virtual void Play(int i)
+    {
+        if (playSongNum == i)
+            return;
+
+        Debug.Log(RuntimeServices.op_Addition("Play song: ", i));
+        playSongNum = i;
+
+        Stop();
+
+        currentSong = i;
+        song = songs[i];
+
+        PlayFirstPhrase();
+    }
+
+    public virtual void PlayFirstPhrase()
+    {
+        phraseIndex = 0;
+        phrase = phrases[song.phrases[phraseIndex]];
+
+        PlayCurrent();
+    }
+
+    public virtual void PlayNextPhrase()
+    {
+        phraseIndex = (phraseIndex + 1)%Extensions.get_length(song.phrases);
+        phrase = phrases[song.phrases[phraseIndex]];
+
+        PlayCurrent();
+    }
+
+    public virtual void PlayCurrent()
+    {
+        CancelInvoke();
+        index = -1;
+        playing = true;
+        PlayPhrase();
+    }
+
+    public virtual void Stop()
+    {
+        foreach (AudioSource a in instance.audios)
+            if (a)
+                a.Stop();
+
+        playing = false;
+    }
+
+    public virtual void Resume()
+    {
+    }
+
+    public virtual AudioSource GetFreeSource()
+    {
+        foreach (AudioSource a in audios)
+            if (!a.isPlaying)
+                return a;
+
+        return null;
+    }
+
+
+    public virtual void PlayPhrase()
+    {
+        if (phrase != null && playing)
+        {
+            index++;
+
+            string id = phrase.percussion[index];
+            var source = GetFreeSource();
+            if (source!=null && id!="x")
+            {
+                playingNow = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(String.Empty, index), ": "), id);
+                source.clip = GetClip(id);
+                source.Play();
+            }
+
+            if (phrase.addon1 != null)
+            {
+                id = phrase.addon1[index];
+                source = GetFreeSource();
+                if (source!=null && id!="x")
+                {
+                    playingNow = RuntimeServices.op_Addition(playingNow, RuntimeServices.op_Addition(" ", id));
+                    source.clip = GetClip(id);
+                    source.Play();
+                }
+            }
+
+            if (phrase.addon2 != null)
+            {
+                id = phrase.addon2[index];
+                source = GetFreeSource();
+                if (source!=null && id!="x")
+                {
+                    playingNow = RuntimeServices.op_Addition(playingNow, RuntimeServices.op_Addition(" ", id));
+                    source.clip = GetClip(id);
+                    source.Play();
+                }
+            }
+
+            if (phrase.addon3 != null)
+            {
+                id = phrase.addon3[index];
+                source = GetFreeSource();
+                if (source!=null && id!="x")
+                {
+                    playingNow = RuntimeServices.op_Addition(playingNow, RuntimeServices.op_Addition(" ", id));
+                    source.clip = GetClip(id);
+                    source.Play();
+                }
+            }
+
+            if (index == Extensions.get_length(phrase.percussion) - 1)
+                Invoke("PlayNextPhrase", phrase.loopTime);
+            else
+                Invoke("PlayPhrase", phrase.loopTime);
+        }
+    }
+
+    public virtual AudioClip GetClip(string id)
+    {
+        int i;
+
+        for (i = 0; i < clipsNum; i++)
+            if (clips[i].id == id)
+                return clips[i].clip;
+
+        AudioClip clip = Resources.Load(RuntimeServices.op_Addition("MUSIC/", id)) as UnityEngine.AudioClip;
+        if (clip != null)
+        {
+            if (i < clips.Length)
+            {
+                clips[i] = new ClipData();
+                clips[i].id = id;
+                clips[i].clip = clip;
+                clipsNum++;
+            }
+            return clip;
+        }
+        else
+        {
+            Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Clip Resources/MUSIC/", id), "  NotFound"));
+            return null;
+        }
+    }
+
+    public virtual IEnumerator Idle()
+    {
+        var vol = MUI_data.GetFloat(eSlider.Music);
+        
+        while (true)
+        {
+            if (vol != MUI_data.GetFloat(eSlider.Music))
+            {
+                vol = MUI_data.GetFloat(eSlider.Music);
+                foreach (AudioSource a in instance.audios)
+                    if (a)
+                        a.volume = vol;
+            }
+
+            if (!(MUI_data.GetFloat(eSlider.Music) >= 0.1f) && playing)
+                Stop();
+            else
+                if (!(MUI_data.GetFloat(eSlider.Music) <= 0.1f) && !playing)
+                    PlayCurrent();
+
+            yield return new WaitForSeconds(0.3f);
+        }
+    }
+}
