@@ -59,8 +59,8 @@ public class MusicManagerOld : MonoBehaviour
     }
     public virtual void Start()
     {
-        MUI_data.Set(eSlider.Music, true);
-        MUI_data.SetFloat(eSlider.Music, 1);
+        MUI_data.Set((int)eSlider.music, true);
+        MUI_data.SetFloat(eSlider.music, 1);
         Play();
         StartCoroutine(Idle());
     }
@@ -253,22 +253,22 @@ public class MusicManagerOld : MonoBehaviour
 
     public virtual IEnumerator Idle()
     {
-        var vol = MUI_data.GetFloat(eSlider.Music);
+        var vol = MUI_data.GetFloat(eSlider.music);
         
         while (true)
         {
-            if (vol != MUI_data.GetFloat(eSlider.Music))
+            if (vol != MUI_data.GetFloat(eSlider.music))
             {
-                vol = MUI_data.GetFloat(eSlider.Music);
+                vol = MUI_data.GetFloat(eSlider.music);
                 foreach (AudioSource a in instance.audios)
                     if (a)
                         a.volume = vol;
             }
 
-            if (!(MUI_data.GetFloat(eSlider.Music) >= 0.1f) && playing)
+            if (!(MUI_data.GetFloat(eSlider.music) >= 0.1f) && playing)
                 Stop();
             else
-                if (!(MUI_data.GetFloat(eSlider.Music) <= 0.1f) && !playing)
+                if (!(MUI_data.GetFloat(eSlider.music) <= 0.1f) && !playing)
                     PlayCurrent();
 
             yield return new WaitForSeconds(0.3f);

@@ -195,7 +195,7 @@ public class MainMenu : MonoBehaviour {
 
     public virtual void SetLanguage(string lan) {
         Trl.SetLanguage(lan);
-        var translators = (dj[])Resources.FindObjectsOfTypeAll(typeof(dj));
+        var translators = (Localization[])Resources.FindObjectsOfTypeAll(typeof(Localization));
         Debug.Log("Set Language " + lan + "  tran len: " + translators.Length);
         for (var i = 0; i < translators.Length; i++)
             translators[i].Translate();

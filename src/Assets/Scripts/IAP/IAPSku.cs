@@ -73,7 +73,7 @@ public class IAPSku
 			
 			new IAPSkuItem(sku_hexheroes_scroll_fire_rain, true, "3.99$", new CallableAction<IAPSkuItem>(PurchaseScroll), (int)eScroll.fireRain),
 			new IAPSkuItem(sku_hexheroes_scroll_rage, true, "3.99$", new CallableAction<IAPSkuItem>(PurchaseScroll), (int)eScroll.rage),
-			new IAPSkuItem(sku_hexheroes_potion_heal, true, "2.99$", new CallableAction<IAPSkuItem>(PurchaseScroll), (int)eScroll.HP),
+			new IAPSkuItem(sku_hexheroes_potion_heal, true, "2.99$", new CallableAction<IAPSkuItem>(PurchaseScroll), (int)eScroll.healing_100),
 		});
 
 		// fill all upgrades - uparam must exist
@@ -169,10 +169,10 @@ public class IAPSku
 		if (upgrade) upgrade.SetVal(upgrade.maxVal);
 		else Debug.LogError("Error purchasing upgrade id: " + item.customValInt1);
 
-		if (item.customValInt1 == (int)eUpgrade.noAds) AdsManager.UpdateRemovedAds();
+		if (item.customValInt1 == (int)eUpgrade.removeAds) AdsManager.UpdateRemovedAds();
 
 		// check if purchased all templars - give them
-		if (item.customValInt1 == (int)eUpgrade.templarsGifts)
+		if (item.customValInt1 == (int)eUpgrade.allTemplars)
 		{
 			for (int i=0; i<UParam.allTemplarsUpgrades.Length; i++)
 			{
@@ -194,7 +194,7 @@ public class IAPSku
 			}
 			if (haveAllTemplars)
 			{
-				upgrade = Upgrades.GetParam((int)eUpgrade.templarsGifts);
+				upgrade = Upgrades.GetParam((int)eUpgrade.allTemplars);
 				upgrade.SetVal(upgrade.maxVal);
 			}
 		}

@@ -1,0 +1,4 @@
+[System.Serializable]
+public enum eSoundMUI {
+	CloudSavesSoundConflict = 0,
+}
