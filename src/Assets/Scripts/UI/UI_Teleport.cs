@@ -26,22 +26,14 @@ public class UI_Teleport : MonoBehaviour
 		Unit[] units = UnitLoader.GetAvailablePlayerUnits();
 		instance.slots = new GameObject[units == null ? 0 : units.Length];
 		int capacity = Teleport.GetCapacity();
-		bool cheap = Upgrades.GetParam((int)eUpgrade.cheapTeleport).GetVal() > 0;
 		for (int i = 0; i < instance.slots.Length; i++)
 		{
 			GameObject slot = (GameObject)Instantiate(instance.slotPrefab, instance.slotPrefab.transform.position + instance.slotStep * i, instance.slotPrefab.transform.rotation);
 			slot.transform.parent = instance.transform;
 			slot.SetActive(true);
 			int count = Mathf.Min(capacity, Upgrades.GetParam((int)units[i].upgrade).GetUnitsCount() - Teleport.GetTeleportedUnitsCount((int)units[i].upgrade));
-			if (Mission.gold < (cheap ? units[i].teleportCost / 2 : units[i].teleportCost))
-				count = 0;
 			((UI_UnitSlot)slot.GetComponent(typeof(UI_UnitSlot))).Setup(units[i], count);
 			instance.slots[i] = slot;
 		}
-	}
-
-	public virtual void Hide()
-	{
-		gameObject.SetActive(false);
 	}
 }
