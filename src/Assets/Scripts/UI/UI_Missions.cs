@@ -17,11 +17,6 @@ public class UI_Missions : MonoBehaviour
 		text.text = Trl.Get("t" + id + "_Goal");
 	}
 
-	public virtual void CloseDescription()
-	{
-		description.SetActive(false);
-	}
-
 	// the start button of the description
 	public virtual void StartMission()
 	{
