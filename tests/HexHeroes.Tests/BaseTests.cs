@@ -11,7 +11,6 @@ public class UiReceiver : MonoBehaviour
 
 public class BaseTests : GameTest
 {
-	public BaseTests() { PlayerTests.FreshProfile(); LocalisationTests.ResetTrl(); }
 
 	static GameObject Obj(GameObject p, string n)
 	{

@@ -4,7 +4,6 @@ using Xunit;
 
 public class GameConfigTests : GameTest
 {
-	public GameConfigTests() { LocalisationTests.ResetTrl(); }
 
 	static void Download()
 	{

@@ -5,19 +5,6 @@ using Xunit;
 
 public class LocalisationTests : GameTest
 {
-	// Trl keeps its table and language in statics: a fresh start of the game
-	public static void ResetTrl()
-	{
-		foreach (var n in new[] { "data", "current", "initialized" })
-		{
-			var f = typeof(Trl).GetField(n, BindingFlags.Static | BindingFlags.NonPublic);
-			f.SetValue(null, f.FieldType == typeof(string) ? "" : f.FieldType == typeof(bool) ? (object)false : null);
-		}
-		Trl.updatedCHangedSystemLanguageID = false;
-		Application.systemLanguage = SystemLanguage.English;
-	}
-
-	public LocalisationTests() { ResetTrl(); }
 
 	[Fact]
 	public void EnglishThenGermanOverEnglishAndTheChoiceIsKept()

@@ -4,7 +4,6 @@ using Xunit;
 
 public class MissionMapDataTests : GameTest
 {
-	public MissionMapDataTests() { PlayerTests.FreshProfile(); }
 
 	[Fact]
 	public void TreeStarsAndSave()

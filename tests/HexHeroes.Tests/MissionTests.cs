@@ -73,7 +73,7 @@ public class MissionTests : GameTest
 {
 	const string Infantry = "Resources/Units/Unit_Infantry_1_2";
 
-	public MissionTests() { PlayerTests.FreshProfile(); Player.ClearSave(true); }
+	public MissionTests() { Player.ClearSave(true); }
 
 	public override void Dispose() { Clear(); base.Dispose(); }
 

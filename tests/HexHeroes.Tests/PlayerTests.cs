@@ -10,15 +10,6 @@ public class SceneNameReceiver : MonoBehaviour
 
 public class PlayerTests : GameTest
 {
-	public PlayerTests() { FreshProfile(); }
-
-	// the next use of the Player reads PlayerPrefs again
-	public static void FreshProfile()
-	{
-		typeof(Player).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		Player.currentMission = string.Empty;
-	}
-
 	static void Restart()
 	{
 		EngineLoop.Reset();

@@ -19,8 +19,6 @@ public class ShopTests : GameTest
 {
 	public ShopTests()
 	{
-		PlayerTests.FreshProfile();
-		LocalisationTests.ResetTrl();
 		AdsManager.adsRemoved = false;
 		((List<OfferTextureCache>)typeof(OfferWall).GetField("textureCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 	}
@@ -66,7 +64,7 @@ public class ShopTests : GameTest
 		IAPSku.OnPurchasedItem(Item(eUpgrade.dwarf_Race));
 
 		EngineLoop.Reset();
-		PlayerTests.FreshProfile();
+		FreshProfile();
 		Assert.Equal(10, Player.GetGems());
 		Assert.Equal(500, Player.GetGold());
 		Assert.Equal(11, Player.GetScrolls().GetScrollAmount(eScroll.healing_100));

@@ -6,7 +6,6 @@ public class LoadCounter : Boo.Lang.ICallable { public int calls; public object 
 
 public class StartTests : GameTest
 {
-	public StartTests() { LocalisationTests.ResetTrl(); PlayerTests.FreshProfile(); }
 	public override void Dispose() { Platform.steam = Platform.testVersionWithoutSaves = Platform.google = false; base.Dispose(); }
 
 	static TextMesh Text() { return new GameObject().AddComponent<TextMesh>(); }

@@ -5,7 +5,7 @@ public class SlotText : MonoBehaviour { public int shown = -1; public void Print
 
 public class TeleportTests : GameTest
 {
-	public TeleportTests() { PlayerTests.FreshProfile(); Teleport.teleportedUnits = null; Mission.gold = 0; }
+	public TeleportTests() { Mission.gold = 0; }
 	public override void Dispose() { Skirmish.skirmish = false; base.Dispose(); }
 
 	static TextMesh Child(GameObject parent)

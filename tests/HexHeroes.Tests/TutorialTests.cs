@@ -8,7 +8,6 @@ public class TutorialTests : GameTest
 
 	public TutorialTests()
 	{
-		PlayerTests.FreshProfile();
 		new Battle();
 		MissionUI.Build();
 		int[] c = { 0, 0, 0, 2, 0, 3, 7, 0, 5, 0, 6, 0, 7, 1, 5, 2, 6, 2, 7, 2, 5, 5, 6, 5, 7, 5, 2, 0, 1, 5, 2, 5, 0, 0, 0, 2 };

@@ -3,7 +3,6 @@ using Xunit;
 
 public class UpgradesTests : GameTest
 {
-	public UpgradesTests() { PlayerTests.FreshProfile(); }
 
 	[Fact]
 	public void LevelsPricesRequirementsAndUnits()
