@@ -111,11 +111,6 @@ namespace UnityEngine
 				}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] a = FindGameObjectsWithTag(tag);
-			return a.Length > 0 ? a[0] : null;
-		}
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return EngineLoop.objects.FindAll(g => g.activeInHierarchy && !g.destroyed && g.tag == tag).ToArray();

@@ -39,7 +39,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) EngineLoop.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
-		public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -16,8 +16,6 @@ namespace UnityEngine
 		public static void SetGlobalColor(string name, Color value) { globals[name] = value; }
 		public static void SetGlobalTexture(string name, Texture value) { globals[name] = value; }
 		public static float GetGlobalFloat(string name) { object v; return globals.TryGetValue(name, out v) && v is float f ? f : 0f; }
-		public static Color GetGlobalColor(string name) { object v; return globals.TryGetValue(name, out v) && v is Color c ? c : Color.clear; }
-		public static Texture GetGlobalTexture(string name) { object v; return globals.TryGetValue(name, out v) ? v as Texture : null; }
 	}
 
 	public static class RenderSettings
@@ -48,8 +46,6 @@ namespace UnityEngine
 		public void SetTextureScale(string name, Vector2 value) { props["s" + name] = value; }
 		public Vector2 GetTextureScale(string name) { return Get("s" + name, Vector2.one); }
 
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 	}
 
 	public class Texture : Object
