@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return go.renderer; } }
 		public AudioSource audio { get { return go.audio; } }
-		public Collider collider { get { return go.collider; } }
-		public Camera camera { get { return go.camera; } }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
@@ -67,7 +65,6 @@ namespace UnityEngine
 			EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, due = Time.time + time });
 		}
 		public void CancelInvoke() { EngineLoop.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 	}
 
 	public class YieldInstruction { }

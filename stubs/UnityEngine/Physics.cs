@@ -75,8 +75,6 @@ namespace UnityEngine
 				if (ray.origin.x < lo.x || ray.origin.x > hi.x || ray.origin.z < lo.z || ray.origin.z > hi.z || hi.y <= top) continue;
 				top = hi.y;
 				hitInfo.collider = c;
-				hitInfo.point = new Vector3(ray.origin.x, hi.y, ray.origin.z);
-				hitInfo.distance = Math.Abs(ray.origin.y - hi.y);
 			}
 			return hitInfo.collider != null;
 		}

@@ -44,7 +44,6 @@ namespace UnityEngine
 		public void SetTextureOffset(string name, Vector2 value) { props["o" + name] = value; }
 		public Vector2 GetTextureOffset(string name) { return Get("o" + name, Vector2.zero); }
 		public void SetTextureScale(string name, Vector2 value) { props["s" + name] = value; }
-		public Vector2 GetTextureScale(string name) { return Get("s" + name, Vector2.one); }
 
 	}
 

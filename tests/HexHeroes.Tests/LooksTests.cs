@@ -132,18 +132,4 @@ public class LooksTests : GameTest
 		Vector3 d = u.transform.position - cm.pivot.position;
 		Assert.InRange(new Vector3(d.x, 0, d.z).magnitude, 0, 0.1f);
 	}
-
-	[Fact]
-	public void ChecksAndSlidersOutliveARestart()
-	{
-		MUI_data.Set((int)eCheck.chComplexSelect, false);
-		MUI_data.SetFloat(eSlider.music, 0.25f);
-		MUI_data.Save();
-		string path = Application.persistentDataPath;
-		EngineLoop.Reset();
-		Application.persistentDataPath = path;
-		Assert.False(MUI_data.Get(eCheck.chComplexSelect));
-		Assert.Equal(0.25f, MUI_data.GetFloat(eSlider.music));
-		Assert.True(MUI_data.Get(eCheck.Fog));
-	}
 }

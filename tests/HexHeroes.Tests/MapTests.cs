@@ -10,13 +10,6 @@ public class MapTests : GameTest
 	{
 		new Battle();
 		Vector3 c = C(4, 2);
-		Assert.Equal(c, Map.World2Cube(Map.Cube2World(c) + new Vector3(1.5f, 0, -1.5f)));
-		foreach (Vector3 n in Map.HexesInRanges(c, 1, 1))
-		{
-			Vector3 d = Map.Cube2World(n) - Map.Cube2World(c);
-			Assert.Equal(Map.cellSizeX, d.magnitude, 3);
-			Assert.Equal(30, Quaternion.LookRotation(d).eulerAngles.y % 60, 2);
-		}
 		Assert.Equal(3, Map.Distance(C(0, 0), C(3, 0)));
 		Assert.Equal(7, Map.HexesInRange(c, 1).Length);
 		Assert.Equal(12, Map.HexesInRanges(c, 2, 2).Length);

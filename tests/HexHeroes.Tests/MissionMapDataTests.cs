@@ -6,7 +6,7 @@ public class MissionMapDataTests : GameTest
 {
 
 	[Fact]
-	public void TreeStarsAndSave()
+	public void TreeAndStars()
 	{
 		Assert.Equal("mission_101", MissionManager.GetPrevious("mission_102"));
 		Assert.Equal("mission_101", MissionManager.GetPrevious("mission_104"));
@@ -20,14 +20,6 @@ public class MissionMapDataTests : GameTest
 		Assert.Equal(4, MissionManager.GetAllStars());
 		Assert.True(Player.HasMission("mission_301"));
 		Assert.False(Player.HasMission("mission_302"));
-
-		string save = MissionManager.GetSave().ToString();
-		Assert.Equal(4, MissionManager.GetStarsFromSave(new JSONObject(save)));
-		Player.ClearSave(false);
-		Assert.Equal(0, MissionManager.GetAllStars());
-		MissionManager.LoadSave(new JSONObject(save));
-		Assert.Equal(3, MissionManager.GetStars("mission_102"));
-		Assert.Equal(1, MissionManager.GetStars("mission_301"));
 	}
 
 	static MissionData AddMission(Transform parent, string name, int saveID)

@@ -291,7 +291,8 @@ public class MissionTests : GameTest
 		UI_Missions ui = new GameObject("Missions").AddComponent<UI_Missions>();
 		ui.description = new GameObject("Description");
 		ui.description.SetActive(false);
-		ui.title = ui.text = new GameObject("Text").AddComponent<TextMesh>();
+		ui.title = new GameObject("Title").AddComponent<TextMesh>();
+		ui.text = new GameObject("Text").AddComponent<TextMesh>();
 		GameObject map = new GameObject("Map");
 		map.transform.parent = ui.transform;
 		map.AddComponent<ZoomMap>();
@@ -306,6 +307,7 @@ public class MissionTests : GameTest
 		Assert.NotEqual(s, next.transform.localScale);
 		next.Click();
 		Assert.True(ui.description.activeSelf);
+		Assert.Equal(Trl.Get("tmission_102"), ui.title.text);
 		Assert.Equal(Trl.Get("tmission_102_Goal"), ui.text.text);
 		ui.StartMission();
 		EngineLoop.Frame();

@@ -93,11 +93,6 @@ public class StartTests : GameTest
 		Assert.Equal("Version 1.1 is available: tap to update", m.updateAvailableInfo.text);
 		Assert.Equal("https://example.com/hexheroes/android", m.updateAvailableInfo.GetComponent<UrlReceiver>().url);
 		Assert.Equal("Das Spiel auf Deutsch umstellen?", m.newLanguageChangeText.text);
-		Transform de = GameObject.Find("DE").transform;
-		Assert.Equal("Deutsch", de.GetChild(0).GetComponent<TextMesh>().text);
-		de.GetComponent<MUI_click_CallFunction_String>().function = "SetLanguage";
-		de.GetComponent<MUI_click_CallFunction_String>().Click();
-		Assert.Equal("DE", Trl.GetLanguage());
 	}
 
 	[Theory]

@@ -21,7 +21,7 @@ public class UnitLoaderTests : GameTest
 	}
 
 	[Fact]
-	public void EveryHumanUnitUpgradeHasTwoLevelsOfPrefabs()
+	public void EveryHumanUnitUpgradeFindsItsPrefabsAndItsSecondLevelIsStronger()
 	{
 		for (eUpgrade i = eUpgrade.human_ArmySize; i <= eUpgrade.human_ShieldBearerP; i++)
 		{

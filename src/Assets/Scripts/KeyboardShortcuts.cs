@@ -7,8 +7,5 @@ public class KeyboardShortcuts
 	{
 		keys = new string[(int)KbdShortcut.Back + 1];
 		keys[(int)KbdShortcut.Back] = "escape";
-		if (!Platform.keyboardAvailable) return;
-		for (int i = (int)KbdShortcut.Testing_FreeCamera; i <= (int)KbdShortcut.Testing_MobileScaling; i++)
-			keys[i] = "f" + i;
 	}
 }

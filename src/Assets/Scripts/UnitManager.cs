@@ -8,7 +8,9 @@ public class UnitManager
 
 	public static void Register (Unit u)
 	{
-		units.RemoveAll (x => x == null);
+		for (int i = units.Count - 1; i >= 0; i--)
+			if (units [i] == null)
+				units.RemoveAt (i);
 		if (!units.Contains (u))
 			units.Add (u);
 	}
