@@ -14,6 +14,7 @@ public static class Program
 			start.loadingText = Text("Loading", "Loading...", Vector3.zero).gameObject;
 			start.steamNotInitializedWindow = new GameObject("SteamNotInitialized");
 			start.steamNotInitializedWindow.SetActive(false);
+			GameConfig.Init(); // the start scene holds the GameConfig: its download runs while the start and cloud scenes pass
 		});
 		EngineLoop.RegisterScene(CloudSave_Config.cloudSaveSceneName, () => new GameObject("CloudSave").AddComponent(typeof(CloudSave_Scene)));
 		EngineLoop.RegisterScene(LoadingLevel.levelMainMenu, BuildMainMenu);

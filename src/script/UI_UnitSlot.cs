@@ -29,5 +29,6 @@ public class UI_UnitSlot : MonoBehaviour {
         }
 
         global::Teleport.CreateUnit(this.unit);
+        UI_Teleport.instance.Hide();
     }
 }

@@ -27,6 +27,16 @@ public class LocalisationTests : GameTest
 	}
 
 	[Fact]
+	public void ASwitchBetweenTwoOtherLanguagesStartsAgainFromEnglish()
+	{
+		PlayerPrefs.SetString(GameConfig.languageFilePrefix + "PL", "tDefeat=Porażka!");
+		Trl.SetLanguage("DE");
+		Trl.SetLanguage("PL");
+		Assert.Equal("Porażka!", Trl.Get("tDefeat"));
+		Assert.Equal("Victory!", Trl.Get("tVictory"));
+	}
+
+	[Fact]
 	public void AChangedSystemLanguageDropsTheStoredChoice()
 	{
 		PlayerPrefs.SetString("LastSystemLanguageID", "PL");

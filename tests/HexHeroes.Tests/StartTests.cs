@@ -58,6 +58,18 @@ public class StartTests : GameTest
 	}
 
 	[Fact]
+	public void TheStartSceneHoldsTheGameConfigSoTheMenuListsTheServersLanguages()
+	{
+		EngineLoop.RegisterScene("start", () => { new GameObject().AddComponent<StartApplication>().loadingText = new GameObject(); GameConfig.Init(); });
+		EngineLoop.RegisterScene("cloudsave", () => new GameObject().AddComponent<CloudSave_Scene>());
+		Application.LoadLevel("start");
+		for (int i = 0; i < 100 && Application.loadedLevelName != "mainmenu"; i++)
+			EngineLoop.Frame();
+		Menu();
+		Assert.NotNull(GameObject.Find("PL"));
+	}
+
+	[Fact]
 	public void LevelLoadsAtOnceOrThroughTheLoadingScene()
 	{
 		var done = new LoadCounter();

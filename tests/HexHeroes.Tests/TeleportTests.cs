@@ -81,11 +81,16 @@ public class TeleportTests : GameTest
 			else
 				Assert.False(s.GetComponent<BoxCollider>().enabled);
 		Assert.EndsWith("\n5", pike.uStats.text); // half the teleport cost
+		Assert.Equal("Pikemen", pike.uName.text);
 
 		pike.TeleportNow();
+		Assert.False(window.gameObject.activeSelf);
 		Assert.Equal(15, Mission.gold);
 		Assert.Equal(1, Teleport.GetTeleportedUnitsCount((int)eUpgrade.human_Pikeman));
 		Assert.Equal(0, Teleport.GetCapacity());
-		Assert.Equal(tp.transform.position, ((Unit)Object.FindObjectOfType(typeof(Unit))).transform.position);
+		Unit unit = (Unit)Object.FindObjectOfType(typeof(Unit));
+		Assert.Equal(tp.transform.position, unit.transform.position);
+		EngineLoop.Frame();
+		Assert.Equal(TeamColorManager.GetColors((int)eRace.human).color1, unit.renderer.material.GetColor("_Color1"));
 	}
 }

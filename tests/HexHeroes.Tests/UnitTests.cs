@@ -28,6 +28,7 @@ public class UnitTests : GameTest
 	{
 		Field.Lay("0000", "0000");
 		Unit u = Battle.Add(Militia, eParty.player, 1, 0);
+		((Team)u.GetComponent(typeof(Team))).team = eTeam.humanPlayer; // as placed in a mission
 		EngineLoop.Frames(20);
 		int men = Player.GetTeamSize();
 		Assert.Equal(Trl.Get("tUpgrade_5") + "\nLv. 1   HP " + 20 * men + "\nArm. 10% / 10%\nDmg. 24", u.GetText());

@@ -11,12 +11,19 @@ public partial class Trl
         return s;
     }
 
-    // language file: one key=value a line, \n in a value is a line break
+    // a language lies over EN, the fallback, alone: a switch starts again from EN (on no table, the text alone)
     static void SetLanguageFromText(string text, bool reportDuplicates)
     {
-        if (data == null)
-            data = new Hashtable();
+        bool overEnglish = data != null && current != "EN";
+        data = new Hashtable();
+        if (overEnglish)
+            Read(GameConfig.GetLanguageData("EN"), false);
+        Read(text, reportDuplicates);
+    }
 
+    // language file: one key=value a line, \n in a value is a line break
+    static void Read(string text, bool reportDuplicates)
+    {
         var read = new Hashtable();
         foreach (string line in text.Split('\n'))
         {

@@ -36,4 +36,9 @@ public class UI_Teleport : MonoBehaviour
 			instance.slots[i] = slot;
 		}
 	}
+
+	public virtual void Hide()
+	{
+		gameObject.SetActive(false);
+	}
 }
