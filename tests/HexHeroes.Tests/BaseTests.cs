@@ -1,14 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-// what the UI kit's buttons and text boxes receive
-public class UiReceiver : MonoBehaviour
-{
-	public bool on;
-	public void SetEnabled(bool b) { on = b; }
-	public void TextChanged() { }
-}
-
 public class BaseTests : GameTest
 {
 
@@ -16,25 +8,46 @@ public class BaseTests : GameTest
 	{
 		GameObject g = new GameObject(n);
 		g.transform.parent = p.transform;
-		g.AddComponent<UiReceiver>();
 		return g;
 	}
 
 	static T Part<T>(GameObject p, string n) where T : Component { return Obj(p, n).AddComponent(typeof(T)) as T; }
+
+	static TextMesh Text(GameObject p, string n)
+	{
+		TextMesh t = Part<TextMesh>(p, n);
+		t.gameObject.AddComponent<MUI_Text>();
+		return t;
+	}
+
+	static GameObject Button(GameObject p, string n, string function)
+	{
+		MUI_click_CallFunction_String b = Part<MUI_click_CallFunction_String>(p, n);
+		b.target = p;
+		b.function = function;
+		return b.gameObject;
+	}
+
+	static void Click(GameObject button)
+	{
+		MUI_Input.hitObjectUp = button;
+		EngineLoop.Frame();
+		MUI_Input.hitObjectUp = null;
+	}
 
 	static UI_House House()
 	{
 		GameObject g = new GameObject("UI_House");
 		UI_House h = g.AddComponent<UI_House>();
 		h.ingameUI = new GameObject("IngameUI");
-		h.textName = Part<TextMesh>(g, "Name"); h.textDescription = Part<TextMesh>(g, "Description");
-		h.textSName = Part<TextMesh>(g, "SName"); h.textSoldier = Part<TextMesh>(g, "Soldier");
+		h.textName = Part<TextMesh>(g, "Name"); h.textDescription = Text(g, "Description");
+		h.textSName = Part<TextMesh>(g, "SName"); h.textSoldier = Text(g, "Soldier");
 		h.uPrice = Part<TextMesh>(g, "UPrice"); h.rPrice = Part<TextMesh>(g, "RPrice");
 		h.unit1Text = Part<TextMesh>(g, "Unit1"); h.unit2Text = Part<TextMesh>(g, "Unit2");
 		h.soldierBox = Obj(g, "SoldierBox");
-		h.upgradeButton = Obj(g, "Upgrade");
-		h.buildButton = Obj(g, "Build");
-		h.recruitButton = Obj(g, "Recruit");
+		h.upgradeButton = Button(g, "Upgrade", "Upgrade");
+		h.buildButton = Button(g, "Build", "Upgrade");
+		h.recruitButton = Button(g, "Recruit", "Recruit");
 		h.portrait = Part<MeshRenderer>(g, "Portrait");
 		h.progressL = Part<MeshRenderer>(g, "ProgressL"); h.progressU = Part<MeshRenderer>(g, "ProgressU");
 		h.progressMat = new Material[] { Resources.Load("Party/hexPlayer") as Material };
@@ -49,7 +62,7 @@ public class BaseTests : GameTest
 		EngineLoop.Frame();
 	}
 
-	static bool On(GameObject button) { return button.activeSelf && button.GetComponent<UiReceiver>().on; }
+	static bool On(GameObject button) { return button.activeSelf && button.GetComponent<MUI_click_CallFunction_String>().enabled; }
 
 	[Fact]
 	public void HouseBuildsUpgradesRecruitsAndTheJewellerSellsGems()
@@ -58,7 +71,7 @@ public class BaseTests : GameTest
 		GameObject jg = new GameObject("Jeweller");
 		jg.SetActive(false);
 		UI_Jeveler jeweller = jg.AddComponent<UI_Jeveler>();
-		jeweller.text = Part<TextMesh>(jg, "Text");
+		jeweller.text = Text(jg, "Text");
 		UI_Gem gem = new GameObject("Gems").AddComponent<UI_Gem>();
 		gem.text = Part<TextMesh>(gem.gameObject, "Text");
 		UParam militia = Upgrades.GetParam((int)eUpgrade.human_Militia);
@@ -68,7 +81,7 @@ public class BaseTests : GameTest
 		Assert.Equal("Trains the militia.\nLevel: 0\n\nBuild: 1 gem", h.textDescription.text);
 		Assert.False(On(h.buildButton));
 		Assert.False(h.soldierBox.activeSelf);
-		h.Upgrade();
+		Click(h.buildButton);
 		Assert.Equal(0, militia.GetVal());
 
 		jg.SetActive(true);
@@ -84,7 +97,7 @@ public class BaseTests : GameTest
 
 		Open(h, eUpgrade.human_Militia);
 		Assert.True(On(h.buildButton));
-		h.Upgrade();
+		Click(h.buildButton);
 		Assert.Equal(1, militia.GetVal());
 		Assert.Equal(0, Player.GetGems());
 		Assert.False(h.gameObject.activeSelf);
@@ -98,7 +111,7 @@ public class BaseTests : GameTest
 		Assert.StartsWith("1\n4\n80\n", h.unit1Text.text);
 		Assert.StartsWith("2\n", h.unit2Text.text);
 		Assert.Equal(0.2f, h.progressL.material.GetFloat("_progress"));
-		h.Recruit();
+		Click(h.recruitButton);
 		Assert.Equal(670, Player.GetGold());
 		Assert.Equal(1, militia.GetUnitsCount());
 
@@ -106,7 +119,7 @@ public class BaseTests : GameTest
 		Open(h, eUpgrade.human_Militia);
 		Assert.Equal("120", h.rPrice.text);
 		Assert.False(On(h.recruitButton));
-		h.Recruit();
+		Click(h.recruitButton);
 		Assert.Equal(1, militia.GetUnitsCount());
 		Assert.True(h.gameObject.activeSelf);
 		Assert.Equal(1f / 6, h.progressU.material.GetFloat("_progress"));

@@ -34,7 +34,11 @@ public static class MissionUI
 	{
 		MessageBox m = new GameObject("Box").AddComponent<MessageBox>();
 		m.text = m.gameObject.AddComponent<TextMesh>();
+		m.gameObject.AddComponent<MUI_Text>().lineLength = 50;
 		m.buttonClose = new GameObject("Close");
+		MUI_click_CallFunction_String close = m.buttonClose.AddComponent<MUI_click_CallFunction_String>();
+		close.target = m.gameObject;
+		close.function = "OnClickClose";
 		m.buttonYes = new GameObject("Yes");
 		return m;
 	}
@@ -233,7 +237,8 @@ public class MissionTests : GameTest
 		Assert.Equal(10, Mission.gold);
 		EngineLoop.Frames(3);
 		Assert.True(c != null);
-		MessageBox.Hide(null);
+		box.buttonClose.GetComponent<MUI_click_CallFunction_String>().Click();
+		Assert.False(MessageBox.IsVisible());
 		EngineLoop.Frames(2);
 		Assert.True(c == null);
 		Assert.Equal(Trl.Get("tDT_5"), dialogue.text.text);
@@ -254,6 +259,8 @@ public class MissionTests : GameTest
 		Message m = go.AddComponent<Message>();
 		m.text = new GameObject("Text").AddComponent<TextMesh>();
 		m.bkg = new GameObject("Bkg");
+		m.bkg.AddComponent<MeshRenderer>();
+		m.bkg.AddComponent<MUI_Frame>();
 		go.SetActive(true);
 		Message.Show("tMT_4", 1);
 		EngineLoop.Frame();
@@ -266,6 +273,7 @@ public class MissionTests : GameTest
 		Assert.False(box.buttonClose.activeSelf);
 		box.OnClickNo();
 		Assert.Equal(false, a.given);
+		Assert.False(MessageBox.IsVisible());
 		MessageBox.Show("!");
 		Assert.True(box.buttonClose.activeSelf && !box.buttonYes.activeSelf);
 	}
@@ -324,10 +332,11 @@ public class MissionTests : GameTest
 		goal.text = go.AddComponent<TextMesh>();
 		UI_ExitMissionConfirm exit = go.AddComponent<UI_ExitMissionConfirm>();
 		exit.text = new GameObject("Exit").AddComponent<TextMesh>();
+		exit.text.gameObject.AddComponent<MUI_Text>();
 		Player.currentMission = "mission_104";
 		go.SetActive(true);
 		Assert.Equal(Trl.Get("tGoalHuman"), goal.text.text);
-		Assert.Equal(Trl.Get("tExitMissionWarning"), exit.text.text);
+		Assert.Equal("Leave the mission? Progress\nwill be lost.", exit.text.text); // broken at 30 characters
 		go.SetActive(false);
 		Player.currentMission = "Tutorial";
 		go.SetActive(true);

@@ -2,12 +2,6 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class SceneNameReceiver : MonoBehaviour
-{
-	public string scene;
-	public void SetSceneToLoad(string s) { scene = s; }
-}
-
 public class PlayerTests : GameTest
 {
 	static void Restart()
@@ -104,17 +98,21 @@ public class PlayerTests : GameTest
 		Platform.testVersionWithoutSaves = false;
 	}
 
+	// the mission's exit button, clicked
 	static string ExitScene(bool fromMap)
 	{
 		GameObject go = new GameObject("Exit");
-		SceneNameReceiver r = go.AddComponent<SceneNameReceiver>();
+		go.AddComponent<MUI_click_LoadLevel>();
 		go.AddComponent<SetupExitScene>().fromMap = fromMap;
 		EngineLoop.Frame();
-		return r.scene;
+		MUI_Input.hitObjectUp = go;
+		EngineLoop.Frame();
+		MUI_Input.hitObjectUp = null;
+		return Application.loadedLevelName;
 	}
 
 	[Fact]
-	public void SetRaceAndBaseScenes()
+	public void SetRaceBaseScenesAndTheExitButton()
 	{
 		SetRace button = new GameObject("Dwarves").AddComponent<SetRace>();
 		button.race = eRace.dwarf;
@@ -159,6 +157,9 @@ public class PlayerTests : GameTest
 		UI_ColorConfig ui = go.AddComponent<UI_ColorConfig>();
 		ui.colorTexture = palette;
 		ui.textureButton = NewRenderer("FlagButton").gameObject;
+		MUI_click_CallFunction_Int choose = ui.textureButton.AddComponent<MUI_click_CallFunction_Int>();
+		choose.target = go;
+		choose.function = "ChooseTexture";
 		ui.flag = NewRenderer("Flag");
 		go.SetActive(true);
 
@@ -173,7 +174,9 @@ public class PlayerTests : GameTest
 
 		MUI_data.SetFloat(eSlider.config_color1, 0f);
 		MUI_data.SetFloat(eSlider.config_color3, 0.5f);
-		ui.ChooseTexture(6);
+		MUI_Input.hitObjectUp = go.transform.GetChild(6).gameObject; // the seventh flag button
+		EngineLoop.Frame();
+		MUI_Input.hitObjectUp = null;
 		EngineLoop.Frame();
 		Assert.Equal(Color.red, ui.flag.material.GetColor("_Color1"));
 		Assert.Equal(TeamColorManager.GetTexture(6), ui.flag.material.GetTexture("_MainTex"));

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-public class UrlReceiver : MonoBehaviour { public string url; public void SetUrl(string u) { url = u; } }
 public class LoadCounter : Boo.Lang.ICallable { public int calls; public object Call(object[] a) { calls++; return null; } }
 
 public class StartTests : GameTest
@@ -25,7 +24,7 @@ public class StartTests : GameTest
 		m.langButtonPrefab.AddComponent<MUI_click_CallFunction_String>().target = m.gameObject;
 		Text().transform.parent = m.langButtonPrefab.transform;
 		m.updateAvailableInfo = Text();
-		m.updateAvailableInfo.gameObject.AddComponent<UrlReceiver>();
+		m.updateAvailableInfo.gameObject.AddComponent<MUI_click_OpenUrl>();
 		EngineLoop.Frame();
 		return m;
 	}
@@ -103,7 +102,10 @@ public class StartTests : GameTest
 		Assert.Equal("Hex Heroes 1.0\nKeys: arrows move the map, Esc goes back", m.versionInfo.text);
 		EngineLoop.Frames(100); // the config download
 		Assert.Equal("Version 1.1 is available: tap to update", m.updateAvailableInfo.text);
-		Assert.Equal("https://example.com/hexheroes/android", m.updateAvailableInfo.GetComponent<UrlReceiver>().url);
+		MUI_Input.hitObjectUp = m.updateAvailableInfo.gameObject;
+		EngineLoop.Frame();
+		MUI_Input.hitObjectUp = null;
+		Assert.Equal("https://example.com/hexheroes/android", Application.openedURL);
 		Assert.Equal("Das Spiel auf Deutsch umstellen?", m.newLanguageChangeText.text);
 	}
 
@@ -146,6 +148,7 @@ public class StartTests : GameTest
 	{
 		MainMenu m = Menu();
 		m.creditsAnchor = m.creditsAnchorTop = new GameObject();
+		m.creditsAnchor.AddComponent<MUI_Anchor>();
 		m.creditsText = Text();
 		m.creditsBkg = new GameObject();
 		m.creditsBkg.AddComponent<MeshRenderer>();

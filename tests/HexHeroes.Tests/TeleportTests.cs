@@ -1,18 +1,16 @@
 using UnityEngine;
 using Xunit;
 
-public class SlotText : MonoBehaviour { public int shown = -1; public void Print(int c) { shown = c; } public void Calculate() { } }
-
 public class TeleportTests : GameTest
 {
 	public TeleportTests() { Mission.gold = 0; }
 	public override void Dispose() { Skirmish.skirmish = false; base.Dispose(); }
 
-	static TextMesh Child(GameObject parent)
+	static TextMesh Child(GameObject parent, System.Type kit)
 	{
 		var go = new GameObject();
 		go.transform.parent = parent.transform;
-		go.AddComponent<SlotText>();
+		go.AddComponent(kit);
 		return go.AddComponent<TextMesh>();
 	}
 
@@ -21,9 +19,10 @@ public class TeleportTests : GameTest
 		var go = new GameObject();
 		go.AddComponent<BoxCollider>();
 		UI_UnitSlot slot = go.AddComponent<UI_UnitSlot>();
-		slot.uName = Child(go);
-		slot.portrait = slot.counter = slot.uName.gameObject; // portrait, count and name on one object here
-		slot.uStats = Child(go);
+		slot.uName = Child(go, typeof(MUI_Text));
+		slot.portrait = slot.uName.gameObject; // portrait and name on one object here
+		slot.counter = Child(go, typeof(MUI_Counter)).gameObject;
+		slot.uStats = Child(go, typeof(MUI_Text));
 		go.SetActive(false);
 		return go;
 	}
@@ -76,7 +75,7 @@ public class TeleportTests : GameTest
 		Assert.Equal(UnitLoader.GetAvailablePlayerUnits().Length, slots.Length);
 		UI_UnitSlot pike = null;
 		foreach (UI_UnitSlot s in slots)
-			if (s.counter.GetComponent<SlotText>().shown == 1)
+			if (s.counter.GetComponent<TextMesh>().text == "1")
 				pike = s;
 			else
 				Assert.False(s.GetComponent<BoxCollider>().enabled);

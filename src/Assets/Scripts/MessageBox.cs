@@ -84,18 +84,21 @@ public class MessageBox : MonoBehaviour
 
     public virtual void OnClickClose()
     {
+        Hide(null);
         if (callback!=null)
             callback.Call(new object[] { true });
     }
 
     public virtual void OnClickYes()
     {
+        Hide(null);
         if (callback!=null)
             callback.Call(new object[] { true });
     }
 
     public virtual void OnClickNo()
     {
+        Hide(null);
         if (callback!=null)
             callback.Call(new object[] { false });
     }

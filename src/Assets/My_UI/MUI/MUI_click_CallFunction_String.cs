@@ -11,6 +11,11 @@ public class MUI_click_CallFunction_String : MonoBehaviour {
 		param = p;
 	}
 
+	// a disabled button takes no clicks
+	public virtual void SetEnabled(bool b) {
+		enabled = b;
+	}
+
 	public virtual void Update() {
 		if (MUI_Input.hitObjectUp == gameObject)
 			Click();
