@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -220,5 +221,71 @@ public class ShopTests : GameTest
 		Assert.True((bool)castles.iconTexture);
 		Assert.False(castles.iconTextureDownloadFailed);
 		Assert.True(missing.iconTextureDownloadFailed);
+	}
+
+	// the window as a scene holds it: a template row with its parts, the buttons calling the window
+	static GameObject RowPart(UI_OfferWall ui, string name, string function = null)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = ui.row.group.transform;
+		if (function == null) return go;
+		MUI_click_CallFunction_String b = go.AddComponent<MUI_click_CallFunction_String>();
+		b.target = ui.gameObject;
+		b.function = function;
+		return go;
+	}
+
+	static UI_OfferWall NewWindow()
+	{
+		GameObject go = new GameObject("UI_OfferWall");
+		go.SetActive(false);
+		UI_OfferWall ui = go.AddComponent<UI_OfferWall>();
+		ui.window = new GameObject("Window");
+		ui.window.SetActive(false);
+		ui.openButton = new GameObject("Open");
+		ui.row = new OfferWallItemObject { group = new GameObject("Row") };
+		ui.row.group.transform.parent = ui.window.transform;
+		ui.row.name = RowPart(ui, "Name").AddComponent<TextMesh>();
+		ui.row.installInfo = RowPart(ui, "Info").AddComponent<TextMesh>();
+		ui.row.icon = RowPart(ui, "Icon");
+		ui.row.icon.AddComponent<MeshRenderer>();
+		ui.row.button = RowPart(ui, "Install", "Install");
+		ui.row.descriptionButton = RowPart(ui, "Description", "ShowDescription");
+		ui.row.nextPos = RowPart(ui, "Next");
+		ui.row.nextPos.transform.position = new Vector3(0, 0, -3);
+		go.SetActive(true);
+		return ui;
+	}
+
+	[Fact]
+	public void TheWindowListsTheOffersAndAnInstalledAppGivesItsGoldOnce()
+	{
+		Player.SaveToDisk();
+		OfferWall.FakeEditorInstall("com.example.castles");
+		UI_OfferWall ui = NewWindow();
+		NewWall();
+		EngineLoop.Frame();
+		Assert.Equal(500, Player.GetGold()); // the dragons are not installed
+		Assert.True(ui.openButton.activeSelf);
+		ui.Open();
+		EngineLoop.Frames(20);
+		Assert.Equal(new[] { "Castle Builders", "Reward received", "Dragon Riders", "Install it and get 300 gold" },
+			ui.window.GetComponentsInChildren<TextMesh>().Select(t => t.text));
+		Transform dragons = ui.window.transform.GetChild(2);
+		Assert.Equal(new Vector3(0, 0, -3), dragons.position);
+		Assert.NotNull(dragons.Find("Icon").renderer.material.GetTexture("_MainTex"));
+
+		OfferWall.FakeEditorInstall("com.example.dragons");
+		dragons.Find("Install").GetComponent<MUI_click_CallFunction_String>().Click();
+		EngineLoop.RunFor(1f);
+		Assert.Equal(800, Player.GetGold());
+		Assert.False(ui.openButton.activeSelf);
+
+		EngineLoop.Reset();
+		FreshProfile();
+		NewWindow();
+		NewWall();
+		EngineLoop.Frame();
+		Assert.Equal(800, Player.GetGold());
 	}
 }
