@@ -48,7 +48,7 @@ public class Chest : MonoBehaviour
 				if (scroll2Count > 1) str += "\n" + scroll2Count + "x " + Trl.Get ("tScroll_"+si);
 				else str += "\n" + Trl.Get ("tScroll_"+si);
 			}
-			int gold = Random.Range (goldMin, goldMax);
+			int gold = Random.Range (goldMin, goldMax+1);
 			if (gold > 0)
 			{
 				Mission.AddGold (gold);
@@ -96,8 +96,9 @@ public class Chest : MonoBehaviour
 			removed = new int[16];
 			removedNum = 0;
 		}
+		if (removedNum == removed.Length) System.Array.Resize (ref removed, removed.Length*2);
 		removed[removedNum] = ReducePos(c.transform.position);
-		removedNum = (removedNum+1) % removed.Length;
+		removedNum++;
 		Destroy (c.gameObject);
 	}
 	

@@ -198,7 +198,7 @@ public class UnitIcon_Floating_New : MonoBehaviour
         if (filter == null) Debug.LogError("MeshFilter not found!");
         else
         {
-            filter.mesh = new Mesh();
+            if (mesh == null) filter.mesh = new Mesh();
             mesh = filter.sharedMesh;
             mesh.Clear();
             mesh.vertices = vertices;

@@ -169,7 +169,7 @@ public class MissionTests : GameTest
 	}
 
 	MissionLogic[] n;
-	Chest chest;
+	Chest[] placed = new Chest[17];
 
 	Unit[] SaveScene()
 	{
@@ -178,8 +178,11 @@ public class MissionTests : GameTest
 		new GameObject("Save").AddComponent<SaveLoadManager>();
 		n = new MissionLogic[] { Node(true), Node(true) };
 		foreach (MissionLogic x in n) If(x, C.turnEqual, 99);
-		chest = new GameObject("Chest").AddComponent<Chest>();
-		chest.transform.position = Map.Cube2World(Battle.C(6, 0));
+		for (int i = 0; i < placed.Length; i++)
+		{
+			placed[i] = new GameObject("Chest").AddComponent<Chest>();
+			placed[i].transform.position = Map.Cube2World(Battle.C(i % 8, i / 8 * 2));
+		}
 		return new Unit[] { Battle.Add(Infantry, eParty.player, 1, 1), Battle.Add(Infantry, eParty.enemy, 5, 5) };
 	}
 
@@ -193,7 +196,7 @@ public class MissionTests : GameTest
 		Mission.gold = 40;
 		Mission.AddScroll(eScroll.rage, 2);
 		n[0].isActive = false;
-		Chest.Remove(chest);
+		foreach (Chest c in placed) Chest.Remove(c);
 		Teleport.LoadFromString("1@5@");
 		u[0].HP = 33;
 		u[0].SetParty(eParty.friend);
@@ -207,7 +210,7 @@ public class MissionTests : GameTest
 		EngineLoop.Frames(20);
 		Assert.Equal("3@2@40@" + (int)eScroll.rage + ";2;@0@1@", Mission.GetSaveString());
 		Assert.Equal(chests, Chest.GetSaveString());
-		Assert.True(chest == null);
+		foreach (Chest c in placed) Assert.True(c == null);
 		Assert.Equal(1, Teleport.GetTeleportedUnitsCount(5));
 		Assert.Null(UnitManager.GetUnits(eParty.enemy));
 		Unit f = UnitManager.GetUnits(eParty.friend)[0];

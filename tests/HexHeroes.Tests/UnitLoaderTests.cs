@@ -47,8 +47,12 @@ public class UnitLoaderTests : GameTest
 		for (int i = 0; i < 3; i++)
 			Assert.NotNull(UnitData.GetUnit(i));
 		Assert.Null(UnitData.GetUnit(3));
-		Unit u = UnitData.SpawnUnit(1, Vector3.zero, 1);
+		Field.Lay("0000", "0000");
+		Unit u = UnitData.SpawnUnit(1, Map.Cube2World(Battle.C(2, 1)), 0.5f);
+		EngineLoop.Frames(20);
 		Assert.Equal(eUnitType.crossbow, u.type);
+		Assert.Equal(Battle.C(2, 1), u.GetPos());
+		Assert.Equal(0.5f, u.GetCondition());
 		Assert.Contains(u, Object.FindObjectsOfType(typeof(Unit)) as Unit[]);
 	}
 }

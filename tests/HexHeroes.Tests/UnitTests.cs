@@ -35,6 +35,8 @@ public class UnitTests : GameTest
 		Unit p = UnitLoader.FindUnitByUpgrade(eUpgrade.human_Militia, 1);
 		Assert.Equal(men + "\n" + 20 * men + "\n10%\n10%\n24\n1\n4\n80\n10", p.GetTextForUpgrades());
 		Assert.Equal(men + "\n" + 20 * men + "\n10%\n10%\n24\n1\n4\n10", p.GetTextForUnitSlot());
+		Unit crossbow = UnitLoader.FindUnitByUpgrade(eUpgrade.human_Crossbow, 1); // every man of a ranged unit shoots
+		Assert.Equal("" + 6 * men, crossbow.GetTextForUpgrades().Split('\n')[4]);
 		u.Hit(50, null);
 		u.AddScroll((int)eScroll.shield_50);
 		u.AddScroll((int)eScroll.haste_3);

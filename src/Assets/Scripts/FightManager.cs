@@ -725,6 +725,8 @@ public class FightManager : MonoBehaviour
 		{
 			if (fwd == full [k - 1] - full [k - 2])
 				mul += 0.5f;
+			else
+				break;
 		}
 		return mul;
 	}
@@ -1190,10 +1192,12 @@ public class FightManager : MonoBehaviour
 		CommandUnselect ();
 		Unit[] up = UnitManager.GetUnits (eParty.player);
 		Unit[] ue = UnitManager.GetUnits (eParty.enemy);
-		foreach (Unit u in up)
-			u.SetParty ( eParty.enemy);
-		foreach (Unit u in ue)
-			u.SetParty ( eParty.player);
+		if (up != null)
+			foreach (Unit u in up)
+				u.SetParty ( eParty.enemy);
+		if (ue != null)
+			foreach (Unit u in ue)
+				u.SetParty ( eParty.player);
 	}
 	
 	public virtual void Main () 

@@ -167,10 +167,9 @@ public class Action
 		}
 		else if (eAction == Action.eAction.setStep)
 		{
-			int num = 0;
-			if (!int.TryParse(this.str, out num))
+			if (this.id < 0)
 			{
-				UnityEngine.Debug.LogError("zly step num: " + this.str);
+				UnityEngine.Debug.LogError("zly step num: " + this.id);
 			}
 		}
 		else

@@ -298,7 +298,7 @@ public class ScrollManager : MonoBehaviour
 
       GameObject go = (GameObject)Instantiate(missilePrefab, p + new Vector3(8,20,0), Quaternion.identity);			
       MissileVertical mis = (MissileVertical)go.GetComponent (typeof(MissileVertical));
-      if (mis) mis.SetData(p, (float)sParam.damage);  
+      if (mis) mis.SetData(p, (float)damage);  
       yield return new WaitForSeconds(Random.Range(0.5f, 4)/hPos.Length);
     }
   }
@@ -318,7 +318,7 @@ public class ScrollManager : MonoBehaviour
 
       GameObject go = (GameObject)Instantiate(missilePrefab, p, Quaternion.identity);			
       MissileDirect mis = (MissileDirect)go.GetComponent (typeof(MissileDirect));
-      if (mis) mis.SetData((float)sParam.damage);  
+      if (mis) mis.SetData((float)damage);  
       yield return new WaitForSeconds(Random.Range(0.5f, 4)/hPos.Length);
     }
   }

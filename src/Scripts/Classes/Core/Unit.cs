@@ -51,7 +51,7 @@ public class Unit : MonoBehaviour {
 	AnimatedCharacter[] soldier;
 	GameObject floatingIcon;
 	bool endTurn = false;
-	float HPfromLoad = -1;
+	[NonSerialized] public float HPfromLoad = -1;
 	bool ready = false;
 	Scroll[] scrolls;
 	[NonSerialized]
@@ -357,7 +357,7 @@ public class Unit : MonoBehaviour {
 		int num = count;
 		count += u.count;
 		for(int c=0; c<u.count; c++){
-			soldier[c].MuteSteps();
+			u.soldier[c].MuteSteps();
 			soldier[num + c] = u.soldier[c];
 			u.soldier[c].MoveTo(transform.position + spread * Offset(num + c));
 			u.soldier[c] = null;
@@ -772,7 +772,7 @@ public class Unit : MonoBehaviour {
 	public virtual string GetTextForUpgrades() {
 		int cnt = Mathf.Min(count ,Player.GetTeamSize());
 		int a;
-		if(attackRangeMin>1)
+		if(attackRange>1)
 			a = cnt;
 		else
 			a = Mathf.Min(3, cnt);

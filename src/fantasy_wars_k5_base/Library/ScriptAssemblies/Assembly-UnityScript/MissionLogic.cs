@@ -118,7 +118,7 @@ public class MissionLogic : MonoBehaviour
 	{
 		Condition current;
 		int num = 0;
-		Condition[] array = conditions;
+		Condition[] array = conditions ?? new Condition[0];
 		for (int num2 = ((System.Array)array).Length; num < num2; num++)
 		{
 			current = array[num];
@@ -126,7 +126,7 @@ public class MissionLogic : MonoBehaviour
 		}
 		Action current2;
 		int num3 = 0;
-		Action[] array2 = actions;
+		Action[] array2 = actions ?? new Action[0];
 		for (int num4 = ((System.Array)array2).Length; num3 < num4; num3++)
 		{
 			current2 = array2[num3];
@@ -155,7 +155,7 @@ public class MissionLogic : MonoBehaviour
 			}
 			isActive = false;
 			int num3 = 0;
-			Action[] array2 = actions;
+			Action[] array2 = actions ?? new Action[0];
 			for (int num4 = ((System.Array)array2).Length; num3 < num4; num3++)
 			{
 				current2 = array2[num3];
@@ -221,7 +221,6 @@ public class MissionLogic : MonoBehaviour
 						flag = (UnityEngine.Object)current.go != (UnityEngine.Object)null;
 						if (flag)
 						{
-							Gizmos.color = Color.grey;
 							Gizmos.DrawLine(((Component)this).transform.position, current.go.transform.position);
 						}
 						else
