@@ -37,8 +37,6 @@ namespace UnityEngine
 			if (inScene && was != activeInHierarchy) EngineLoop.ActiveChanged(this, true);
 		}
 
-		public static explicit operator Component(GameObject g) { return g == null ? null : g.transform; }
-
 		internal void Attach(Component c)
 		{
 			c.go = this;

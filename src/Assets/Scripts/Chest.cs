@@ -114,7 +114,7 @@ public class Chest : MonoBehaviour
 	{
 		if (removed==null) removed = new int[16];
 		removedNum = 0;
-		string[] ar = str.Split ("@"[0]);
+		string[] ar = str.Split ('@');
 		int r = int.Parse (ar[0]);
 		if (r == 0) return;
 		Chest[] cs = GameObject.FindObjectsOfType (typeof(Chest)) as Chest[];

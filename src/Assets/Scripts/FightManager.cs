@@ -302,7 +302,7 @@ public class FightManager : MonoBehaviour
 		selectedHex = go;
 		HideArrows ();
 		UnitWindow.Show ();
-		string[] s = go.name.Split (";"[0]);
+		string[] s = go.name.Split (';');
 		Vector3 v = new Vector3 (0, 0, 0);
 		v.x = float.Parse (s [0]);
 		v.y = float.Parse (s [1]);

@@ -44,7 +44,7 @@ public class Message : MonoBehaviour
         if (!inst)
             return;
 
-        if (!string.IsNullOrEmpty(t) && t[0] == "t"[0])
+        if (!string.IsNullOrEmpty(t) && t[0] == 't')
             t = Trl.Get(t);
 
         inst.timeLeft = delay;

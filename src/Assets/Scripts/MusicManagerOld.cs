@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using System.Collections.Generic;
 using System;
-using UnityScript.Lang;
 
 [Serializable]
 public class MusicManagerOld : MonoBehaviour
@@ -44,12 +41,12 @@ public class MusicManagerOld : MonoBehaviour
     {
         if (instance != null)
         {
-            UnityEngine.MonoBehaviour.Destroy(this.gameObject as UnityEngine.Object);
+            Destroy(gameObject);
             return;
         }
 
         instance = this;
-        MonoBehaviour.DontDestroyOnLoad(this.gameObject as UnityEngine.Object);
+        DontDestroyOnLoad(gameObject);
 
         clips = new ClipData[64];
         clipsNum = 0;
@@ -67,10 +64,10 @@ public class MusicManagerOld : MonoBehaviour
 
     public virtual void LoadSongsFromFile()
     {
-        string[] lines = songsFile.text.Split("#"[0]);
+        string[] lines = songsFile.text.Split('#');
 
-        songs = new Song[Extensions.get_length(lines) - 1];
-        for (int i = 0; i < Extensions.get_length(songs); i++)
+        songs = new Song[lines.Length - 1];
+        for (int i = 0; i < songs.Length; i++)
         {
             songs[i] = new Song();
             songs[i].Initialize(lines[i + 1]);
@@ -79,9 +76,9 @@ public class MusicManagerOld : MonoBehaviour
 
     public virtual void LoadPhrasesFromFile()
     {
-        string[] lines = phrasesFile.text.Split("#"[0]);
-        phrases = new Phrase[Extensions.get_length(lines) - 1];
-        for (int i = 0; i < Extensions.get_length(phrases); i++)
+        string[] lines = phrasesFile.text.Split('#');
+        phrases = new Phrase[lines.Length - 1];
+        for (int i = 0; i < phrases.Length; i++)
         {
             phrases[i] = new Phrase();
             phrases[i].Initialize(lines[i + 1]);
@@ -108,7 +105,7 @@ public class MusicManagerOld : MonoBehaviour
         if (playSongNum == i)
             return;
 
-        Debug.Log(RuntimeServices.op_Addition("Play song: ", i));
+        Debug.Log("Play song: " + i);
         playSongNum = i;
 
         Stop();
@@ -129,7 +126,7 @@ public class MusicManagerOld : MonoBehaviour
 
     public virtual void PlayNextPhrase()
     {
-        phraseIndex = (phraseIndex + 1)%Extensions.get_length(song.phrases);
+        phraseIndex = (phraseIndex + 1)%song.phrases.Length;
         phrase = phrases[song.phrases[phraseIndex]];
 
         PlayCurrent();
@@ -176,7 +173,7 @@ public class MusicManagerOld : MonoBehaviour
             var source = GetFreeSource();
             if (source!=null && id!="x")
             {
-                playingNow = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(String.Empty, index), ": "), id);
+                playingNow = index + ": " + id;
                 source.clip = GetClip(id);
                 source.Play();
             }
@@ -187,7 +184,7 @@ public class MusicManagerOld : MonoBehaviour
                 source = GetFreeSource();
                 if (source!=null && id!="x")
                 {
-                    playingNow = RuntimeServices.op_Addition(playingNow, RuntimeServices.op_Addition(" ", id));
+                    playingNow += " " + id;
                     source.clip = GetClip(id);
                     source.Play();
                 }
@@ -199,7 +196,7 @@ public class MusicManagerOld : MonoBehaviour
                 source = GetFreeSource();
                 if (source!=null && id!="x")
                 {
-                    playingNow = RuntimeServices.op_Addition(playingNow, RuntimeServices.op_Addition(" ", id));
+                    playingNow += " " + id;
                     source.clip = GetClip(id);
                     source.Play();
                 }
@@ -211,13 +208,13 @@ public class MusicManagerOld : MonoBehaviour
                 source = GetFreeSource();
                 if (source!=null && id!="x")
                 {
-                    playingNow = RuntimeServices.op_Addition(playingNow, RuntimeServices.op_Addition(" ", id));
+                    playingNow += " " + id;
                     source.clip = GetClip(id);
                     source.Play();
                 }
             }
 
-            if (index == Extensions.get_length(phrase.percussion) - 1)
+            if (index == phrase.percussion.Length - 1)
                 Invoke("PlayNextPhrase", phrase.loopTime);
             else
                 Invoke("PlayPhrase", phrase.loopTime);
@@ -232,7 +229,7 @@ public class MusicManagerOld : MonoBehaviour
             if (clips[i].id == id)
                 return clips[i].clip;
 
-        AudioClip clip = Resources.Load(RuntimeServices.op_Addition("MUSIC/", id)) as UnityEngine.AudioClip;
+        AudioClip clip = Resources.Load("MUSIC/" + id) as UnityEngine.AudioClip;
         if (clip != null)
         {
             if (i < clips.Length)
@@ -246,7 +243,7 @@ public class MusicManagerOld : MonoBehaviour
         }
         else
         {
-            Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Clip Resources/MUSIC/", id), "  NotFound"));
+            Debug.LogError("Clip Resources/MUSIC/" + id + "  NotFound");
             return null;
         }
     }

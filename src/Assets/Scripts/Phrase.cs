@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
 using UnityEngine;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [Serializable]
 public class Phrase {

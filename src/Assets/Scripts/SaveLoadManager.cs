@@ -9,7 +9,7 @@ public class SaveLoadManager : MonoBehaviour
 	// the mission's scene: carry on from the save of this mission
 	public virtual void Start()
 	{
-		string[] s = PlayerPrefs.GetString(key).Split("#"[0]);
+		string[] s = PlayerPrefs.GetString(key).Split('#');
 		if (s[0] == string.Empty || s[0] != Player.currentMission) return;
 		foreach (Unit u in FindObjectsOfType(typeof(Unit)) as Unit[])
 			if (u.upgrade != eUpgrade.none || !string.IsNullOrEmpty(u.prefabPath)) Destroy(u.gameObject);

@@ -130,7 +130,7 @@ public class Teleport : MonoBehaviour {
             teleportedUnits_arr[index] = -1;
         }
 
-        string[] strArray = str.Split("@"[0]);
+        string[] strArray = str.Split('@');
         int count = int.Parse(strArray[0]);
         if (count == 0) {
             return;

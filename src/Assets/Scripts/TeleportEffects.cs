@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityScript.Lang;
 
 [System.Serializable]
 public class TeleportEffects : MonoBehaviour {
@@ -20,7 +19,7 @@ public class TeleportEffects : MonoBehaviour {
 
         this.time = Time.time + 1;
         int capacity = global::Teleport.GetCapacity();
-        for (int i = 0; i < effect.get_length(); i += 1) this.effect[i].SetActive(i < capacity);
+        for (int i = 0; i < effect.Length; i += 1) this.effect[i].SetActive(i < capacity);
         this.mainEffect.SetActive(capacity > 0);
     }
 }

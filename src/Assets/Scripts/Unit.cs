@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityScript.Lang;
 using System.Collections;
 using System;
 
@@ -218,7 +217,7 @@ public class Unit : MonoBehaviour {
 	public virtual void LoadFromString(string str){
 		if(simple)
 			return;
-		string[] ss = str.Split("@"[0]);
+		string[] ss = str.Split('@');
 		int temp = 0;
 		if(int.TryParse(ss[0], out temp))
 			HPfromLoad = temp;
@@ -236,7 +235,7 @@ public class Unit : MonoBehaviour {
 	}
 
 	public static void CreateUnitFromString(string str){
-		string[] ss = str.Split("@"[0]);
+		string[] ss = str.Split('@');
 		Vector3 pos = new Vector3();
 		pos.x = int.Parse(ss[3]) * 0.1f;
 		pos.y = int.Parse(ss[4]) * 0.1f;
@@ -944,7 +943,7 @@ public class Unit : MonoBehaviour {
 	}
 	
 	public virtual void LoadScrollsFromSave(string s) {
-		string[] ss = s.Split(";"[0]);
+		string[] ss = s.Split(';');
 		if(ss.Length<2)
 			return;
 		for(int i=0; i<ss.Length-1; i+=2)

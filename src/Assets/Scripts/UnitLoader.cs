@@ -19,7 +19,7 @@ public class UnitLoader : MonoBehaviour
 			int val = p.GetVal();
 			if (val < 1) continue;
 			
-			string[] split = i.ToString().Split("_"[0]);
+			string[] split = i.ToString().Split('_');
 			if (split.Length != 2) continue;
 			if (split[0] != race) continue;
 			
@@ -39,7 +39,7 @@ public class UnitLoader : MonoBehaviour
 	public static string GetPathByUpgrade(eUpgrade uID, int level)
 	{
 		if (level < 1) return null;
-		string[] split = uID.ToString().Split("_"[0]);
+		string[] split = uID.ToString().Split('_');
 		return (split.Length != 2) ? null : ("Units/" + split[0] + "/Unit_" + split[1] + "_" + level);
 	}
 	

@@ -91,7 +91,7 @@ public class Mission : MonoBehaviour
 
 	public virtual void LoadScrollsFromSave(string s)
 	{
-		string[] spl = s.Split(";"[0]);
+		string[] spl = s.Split(';');
 		if (spl.Length < 2) return;
 		for (int i = 0; i < spl.Length - 1; i += 2) {
 			scrolls.AddScroll((eScroll)int.Parse(spl[i]), int.Parse(spl[i + 1]), true);
@@ -113,7 +113,7 @@ public class Mission : MonoBehaviour
 
 	public static void LoadFromString(string str)
 	{
-		string[] spl = str.Split("@"[0]);
+		string[] spl = str.Split('@');
 		turn = int.Parse(spl[0]);
 		step = int.Parse(spl[1]);
 		gold = int.Parse(spl[2]);

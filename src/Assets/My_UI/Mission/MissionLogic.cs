@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MissionLogic : MonoBehaviour
@@ -35,36 +32,36 @@ public class MissionLogic : MonoBehaviour
 		}
 		else
 		{
-			Condition[] array = conditions;
-			conditions = new Condition[UnityScript.Lang.Extensions.get_length(array) + 1];
-			int num = 0;
-			while (num < UnityScript.Lang.Extensions.get_length(array))
+			Condition[] old = conditions;
+			conditions = new Condition[old.Length + 1];
+			int i = 0;
+			while (i < old.Length)
 			{
-				conditions[num] = array[num];
-				num++;
+				conditions[i] = old[i];
+				i++;
 			}
-			conditions[num] = new Condition();
+			conditions[i] = new Condition();
 		}
 	}
 
 	public virtual void RemoveCondition()
 	{
-		if (conditions != null && removeNum >= 1 && removeNum <= UnityScript.Lang.Extensions.get_length(conditions))
+		if (conditions != null && removeNum >= 1 && removeNum <= conditions.Length)
 		{
-			if (UnityScript.Lang.Extensions.get_length(conditions) == 1 && removeNum == 1)
+			if (conditions.Length == 1 && removeNum == 1)
 			{
 				conditions = null;
 			}
-			else if (UnityScript.Lang.Extensions.get_length(conditions) != 1)
+			else if (conditions.Length != 1)
 			{
 				int i = removeNum - 1;
 				removeNum = 0;
-				conditions[i] = conditions[UnityScript.Lang.Extensions.get_length(conditions) - 1];
-				Condition[] array = conditions;
-				conditions = new Condition[UnityScript.Lang.Extensions.get_length(array) - 1];
-				for (i = 0; i < UnityScript.Lang.Extensions.get_length(array) - 1; i++)
+				conditions[i] = conditions[conditions.Length - 1];
+				Condition[] old = conditions;
+				conditions = new Condition[old.Length - 1];
+				for (i = 0; i < old.Length - 1; i++)
 				{
-					conditions[i] = array[i];
+					conditions[i] = old[i];
 				}
 			}
 		}
@@ -79,36 +76,36 @@ public class MissionLogic : MonoBehaviour
 		}
 		else
 		{
-			Action[] array = actions;
-			actions = new Action[UnityScript.Lang.Extensions.get_length(array) + 1];
-			int num = 0;
-			while (num < UnityScript.Lang.Extensions.get_length(array))
+			Action[] old = actions;
+			actions = new Action[old.Length + 1];
+			int i = 0;
+			while (i < old.Length)
 			{
-				actions[num] = array[num];
-				num++;
+				actions[i] = old[i];
+				i++;
 			}
-			actions[num] = new Action();
+			actions[i] = new Action();
 		}
 	}
 
 	public virtual void RemoveAction()
 	{
-		if (actions != null && removeNum >= 1 && removeNum <= UnityScript.Lang.Extensions.get_length(actions))
+		if (actions != null && removeNum >= 1 && removeNum <= actions.Length)
 		{
-			if (UnityScript.Lang.Extensions.get_length(actions) == 1 && removeNum == 1)
+			if (actions.Length == 1 && removeNum == 1)
 			{
 				actions = null;
 			}
-			else if (UnityScript.Lang.Extensions.get_length(actions) != 1)
+			else if (actions.Length != 1)
 			{
 				int i = removeNum - 1;
 				removeNum = 0;
-				actions[i] = actions[UnityScript.Lang.Extensions.get_length(actions) - 1];
-				Action[] array = actions;
-				actions = new Action[UnityScript.Lang.Extensions.get_length(array) - 1];
-				for (i = 0; i < UnityScript.Lang.Extensions.get_length(array) - 1; i++)
+				actions[i] = actions[actions.Length - 1];
+				Action[] old = actions;
+				actions = new Action[old.Length - 1];
+				for (i = 0; i < old.Length - 1; i++)
 				{
-					actions[i] = array[i];
+					actions[i] = old[i];
 				}
 			}
 		}
@@ -116,50 +113,34 @@ public class MissionLogic : MonoBehaviour
 
 	public virtual void TestLogic()
 	{
-		Condition current;
-		int num = 0;
-		Condition[] array = conditions ?? new Condition[0];
-		for (int num2 = ((System.Array)array).Length; num < num2; num++)
+		foreach (Condition condition in conditions ?? new Condition[0])
 		{
-			current = array[num];
-			current.CheckData();
+			condition.CheckData();
 		}
-		Action current2;
-		int num3 = 0;
-		Action[] array2 = actions ?? new Action[0];
-		for (int num4 = ((System.Array)array2).Length; num3 < num4; num3++)
+		foreach (Action action in actions ?? new Action[0])
 		{
-			current2 = array2[num3];
-			current2.CheckData();
+			action.CheckData();
 		}
 	}
 
 	public virtual void StepLogic()
 	{
-		Condition current;
-		Action current2;
 		if (isActive)
 		{
 			if (conditions != null)
 			{
-				int num = 0;
-				Condition[] array = conditions;
-				for (int num2 = ((System.Array)array).Length; num < num2; num++)
+				foreach (Condition condition in conditions)
 				{
-					current = array[num];
-					if (!current.Check())
+					if (!condition.Check())
 					{
 						return;
 					}
 				}
 			}
 			isActive = false;
-			int num3 = 0;
-			Action[] array2 = actions ?? new Action[0];
-			for (int num4 = ((System.Array)array2).Length; num3 < num4; num3++)
+			foreach (Action action in actions ?? new Action[0])
 			{
-				current2 = array2[num3];
-				current2.Execute();
+				action.Execute();
 			}
 		}
 	}
@@ -177,13 +158,12 @@ public class MissionLogic : MonoBehaviour
 	public virtual void OnDrawGizmosSelected()
 	{
 		Gizmos.color = Color.white;
-		Gizmos.DrawWireSphere(((Component)this).transform.position, 6f);
+		Gizmos.DrawWireSphere(transform.position, 6f);
 	}
 
 	public virtual void OnDrawGizmos()
 	{
-		bool flag = isActive;
-		if (flag)
+		if (isActive)
 		{
 			Gizmos.color = Color.green;
 		}
@@ -191,42 +171,28 @@ public class MissionLogic : MonoBehaviour
 		{
 			Gizmos.color = Color.grey;
 		}
-		Gizmos.DrawSphere(((Component)this).transform.position, 5f);
-		if (actions != null && UnityScript.Lang.Extensions.get_length(actions) > 0)
+		Gizmos.DrawSphere(transform.position, 5f);
+		if (actions != null && actions.Length > 0)
 		{
-			Action current;
-			int num = 0;
-			Action[] array = actions;
-			for (int num2 = ((System.Array)array).Length; num < num2; num++)
+			foreach (Action current in actions)
 			{
-				current = array[num];
 				if (current != null)
 				{
-					Action.eAction action = current.action;
-					flag = action == Action.eAction.activateNode;
-					if (!flag)
-					{
-						action = current.action;
-						flag = action == Action.eAction.deactivateNode;
-					}
-					if (flag)
+					if (current.action == Action.eAction.activateNode || current.action == Action.eAction.deactivateNode)
 					{
 						Gizmos.color = Color.grey;
-						action = current.action;
-						flag = action == Action.eAction.deactivateNode;
-						if (flag)
+						if (current.action == Action.eAction.deactivateNode)
 						{
 							Gizmos.color = Color.blue;
 						}
-						flag = (UnityEngine.Object)current.go != (UnityEngine.Object)null;
-						if (flag)
+						if (current.go != null)
 						{
-							Gizmos.DrawLine(((Component)this).transform.position, current.go.transform.position);
+							Gizmos.DrawLine(transform.position, current.go.transform.position);
 						}
 						else
 						{
 							Gizmos.color = Color.red;
-							Gizmos.DrawLine(((Component)this).transform.position, ((Component)this).transform.position + new Vector3(15f, 5f, 0f));
+							Gizmos.DrawLine(transform.position, transform.position + new Vector3(15f, 5f, 0f));
 						}
 					}
 				}

@@ -1,10 +1,5 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityScript.Lang;
-using Boo.Lang;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MissionManager : MonoBehaviour
@@ -32,7 +27,7 @@ public class MissionManager : MonoBehaviour
 
 	public static void Init()
 	{
-		if (!((UnityEngine.Object)instance))
+		if (!instance)
 		{
 			if (IsDestroyed())
 			{
@@ -40,9 +35,9 @@ public class MissionManager : MonoBehaviour
 			}
 			else
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("_PARAMETERS/MissionManager") as GameObject);
-				UnityEngine.Object.DontDestroyOnLoad(gameObject);
-				instance = (MissionManager)(MonoBehaviour)((Component)gameObject).GetComponent(typeof(MissionManager));
+				GameObject gameObject = (GameObject)Instantiate(Resources.Load("_PARAMETERS/MissionManager") as GameObject);
+				DontDestroyOnLoad(gameObject);
+				instance = gameObject.GetComponent<MissionManager>();
 				instance.InitLocal();
 			}
 		}
@@ -50,35 +45,26 @@ public class MissionManager : MonoBehaviour
 
 	private void InitLocal()
 	{
-		MissionManager missionManager = this;
-		int num = missionManager.CountMissions(((Component)this).transform);
-		if (num == 0)
+		int count = CountMissions(transform);
+		if (count == 0)
 		{
 			Debug.LogError("Missing UParam children in UpgradesParam object");
 		}
-		data = new MissionData[num];
-		int num2 = missionManager.AddMission(((Component)this).transform, 0);
-		Debug.Log(RuntimeServices.op_Addition("Missions Added = ", ((object)num2)));
-		missionManager.CheckSaveIDs();
+		data = new MissionData[count];
+		int added = AddMission(transform, 0);
+		Debug.Log("Missions Added = " + added);
+		CheckSaveIDs();
 	}
 
 	private void CheckSaveIDs()
 	{
-		MissionData current;
-		MissionData current2;
-		int num = 0;
-		MissionData[] array = data;
-		for (int num2 = ((System.Array)array).Length; num < num2; num++)
+		foreach (MissionData current in data)
 		{
-			current = array[num];
-			int num3 = 0;
-			MissionData[] array2 = data;
-			for (int num4 = ((System.Array)array2).Length; num3 < num4; num3++)
+			foreach (MissionData other in data)
 			{
-				current2 = array2[num3];
-				if (((object)current) != ((object)current2) && current.GetSaveID() == current2.GetSaveID())
+				if (((object)current) != ((object)other) && current.GetSaveID() == other.GetSaveID())
 				{
-					Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Save ID conflict for: ", current.scene_name), " and "), current2.scene_name));
+					Debug.LogError("Save ID conflict for: " + current.scene_name + " and " + other.scene_name);
 				}
 			}
 		}
@@ -86,96 +72,54 @@ public class MissionManager : MonoBehaviour
 
 	private int CountMissions(Transform tran)
 	{
-		MissionManager missionManager = this;
-		int num = 0;
-		Transform current;
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)tran);
-		while (enumerator.MoveNext())
+		int count = 0;
+		foreach (Transform child in tran)
 		{
-			object current2 = enumerator.Current;
-			if (!(current2 is Transform))
+			if (child.GetComponent<MissionData>())
 			{
-				current2 = RuntimeServices.Coerce(current2, typeof(Transform));
-			}
-			current = (Transform)current2;
-			if ((bool)(UnityEngine.Object)(MissionData)(MonoBehaviour)((Component)current).GetComponent(typeof(MissionData)))
-			{
-				num++;
+				count++;
 			}
 		}
-		Transform current3;
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator((object)tran);
-		while (enumerator2.MoveNext())
+		foreach (Transform child in tran)
 		{
-			object current4 = enumerator2.Current;
-			if (!(current4 is Transform))
-			{
-				current4 = RuntimeServices.Coerce(current4, typeof(Transform));
-			}
-			current3 = (Transform)current4;
-			num += missionManager.CountMissions(current3);
-			UnityRuntimeServices.Update(enumerator2, current3);
+			count += CountMissions(child);
 		}
-		return num;
+		return count;
 	}
 
 	private int AddMission(Transform tran, int index)
 	{
-		MissionManager missionManager = this;
-		Transform current;
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator((object)tran);
-		while (enumerator.MoveNext())
+		foreach (Transform child in tran)
 		{
-			object current2 = enumerator.Current;
-			if (!(current2 is Transform))
+			MissionData missionData = child.GetComponent<MissionData>();
+			if (missionData)
 			{
-				current2 = RuntimeServices.Coerce(current2, typeof(Transform));
-			}
-			current = (Transform)current2;
-			MissionData missionData = (MissionData)(MonoBehaviour)((Component)current).GetComponent(typeof(MissionData));
-			UnityRuntimeServices.Update(enumerator, current);
-			if ((bool)(UnityEngine.Object)missionData)
-			{
-				if ((bool)(UnityEngine.Object)current.parent)
+				if (child.parent)
 				{
-					MissionData missionData2 = (MissionData)(MonoBehaviour)((Component)current.parent).GetComponent(typeof(MissionData));
-					UnityRuntimeServices.Update(enumerator, current);
-					if ((bool)(UnityEngine.Object)missionData2)
+					MissionData parentData = child.parent.GetComponent<MissionData>();
+					if (parentData)
 					{
-						missionData.SetPrevious(missionData2.scene_name);
+						missionData.SetPrevious(parentData.scene_name);
 					}
 				}
 				data[index++] = missionData;
 			}
 		}
-		Transform current3;
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator((object)tran);
-		while (enumerator2.MoveNext())
+		foreach (Transform child in tran)
 		{
-			object current4 = enumerator2.Current;
-			if (!(current4 is Transform))
-			{
-				current4 = RuntimeServices.Coerce(current4, typeof(Transform));
-			}
-			current3 = (Transform)current4;
-			index = missionManager.AddMission(current3, index);
-			UnityRuntimeServices.Update(enumerator2, current3);
+			index = AddMission(child, index);
 		}
 		return index;
 	}
 
 	public static MissionData GetData(string scene_name)
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			Init();
 		}
-		MissionData current;
-		int num = 0;
-		MissionData[] array = data;
-		for (int num2 = ((System.Array)array).Length; num < num2; num++)
+		foreach (MissionData current in data)
 		{
-			current = array[num];
 			if (current.scene_name == scene_name)
 			{
 				return current;
@@ -186,16 +130,12 @@ public class MissionManager : MonoBehaviour
 
 	public static MissionData GetBySaveID(int sid)
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			Init();
 		}
-		MissionData current;
-		int num = 0;
-		MissionData[] array = data;
-		for (int num2 = ((System.Array)array).Length; num < num2; num++)
+		foreach (MissionData current in data)
 		{
-			current = array[num];
 			if (current.GetSaveID() == sid)
 			{
 				return current;
@@ -204,15 +144,15 @@ public class MissionManager : MonoBehaviour
 		return null;
 	}
 
-	public static int GetStars(string i)
+	public static int GetStars(string scene_name)
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			Init();
 		}
-		MissionData missionData = GetData(i);
+		MissionData missionData = GetData(scene_name);
 		int result;
-		if ((UnityEngine.Object)missionData == (UnityEngine.Object)null)
+		if (missionData == null)
 		{
 			result = 0;
 		}
@@ -223,15 +163,15 @@ public class MissionManager : MonoBehaviour
 		return result;
 	}
 
-	public static string GetPrevious(string i)
+	public static string GetPrevious(string scene_name)
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			Init();
 		}
-		MissionData missionData = GetData(i);
+		MissionData missionData = GetData(scene_name);
 		string result;
-		if ((UnityEngine.Object)missionData == (UnityEngine.Object)null)
+		if (missionData == null)
 		{
 			result = string.Empty;
 		}
@@ -244,106 +184,98 @@ public class MissionManager : MonoBehaviour
 
 	public static int GetAllStars()
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			Init();
 		}
-		int i = 0;
-		MissionData current;
-		int num = 0;
-		MissionData[] array = data;
-		for (int num2 = ((System.Array)array).Length; num < num2; num++)
+		int total = 0;
+		foreach (MissionData current in data)
 		{
-			current = array[num];
-			i += current.GetStars();
+			total += current.GetStars();
 		}
-		return i;
+		return total;
 	}
 
-	public static void AddStar(string i)
+	public static void AddStar(string scene_name)
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			Init();
 		}
-		MissionData missionData = GetData(i);
-		if ((bool)(UnityEngine.Object)missionData)
+		MissionData missionData = GetData(scene_name);
+		if (missionData)
 		{
 			missionData.AddStar();
 		}
 	}
 
-	public static void SetStars(string i, int s)
+	public static void SetStars(string scene_name, int stars)
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			Init();
 		}
-		MissionData missionData = GetData(i);
-		if ((bool)(UnityEngine.Object)missionData)
+		MissionData missionData = GetData(scene_name);
+		if (missionData)
 		{
-			missionData.SetStars(s);
+			missionData.SetStars(stars);
 		}
 	}
 
 	public static void ClearAllMembers()
 	{
-		if ((bool)(UnityEngine.Object)instance)
+		if (instance)
 		{
-			GameObject gameObject = ((Component)instance).gameObject;
+			GameObject gameObject = instance.gameObject;
 			data = null;
 			instance = null;
-			UnityEngine.Object.Destroy(gameObject);
+			Destroy(gameObject);
 			Init();
 		}
 	}
 
 	public static JSONObject GetSave()
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			Init();
 		}
-		JSONObject jSONObject = new JSONObject(JSONObject.Type.OBJECT);
-		JSONObject jSONObject2 = new JSONObject(JSONObject.Type.ARRAY);
-		MissionData current;
-		int num = 0;
-		MissionData[] array = data;
-		for (int num2 = ((System.Array)array).Length; num < num2; num++)
+		JSONObject save = new JSONObject(JSONObject.Type.OBJECT);
+		JSONObject missionStars = new JSONObject(JSONObject.Type.ARRAY);
+		foreach (MissionData current in data)
 		{
-			current = array[num];
 			if (current.GetStars() > 0)
 			{
-				jSONObject2.Add(current.GetSaveID());
-				jSONObject2.Add(current.GetStars());
+				missionStars.Add(current.GetSaveID());
+				missionStars.Add(current.GetStars());
 			}
 		}
-		jSONObject.AddField("m", jSONObject2);
-		return jSONObject;
+		save.AddField("m", missionStars);
+		return save;
 	}
 
 	public static void LoadSave(JSONObject jsonSave)
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			Init();
 		}
-		if ((bool)jsonSave)
+		if (jsonSave)
 		{
-			JSONObject field = jsonSave.GetField("m");
-			if ((bool)field && field.type == JSONObject.Type.ARRAY && field.Count > 0)
+			JSONObject missionStars = jsonSave.GetField("m");
+			if (missionStars && missionStars.type == JSONObject.Type.ARRAY && missionStars.Count > 0)
 			{
-				for (int i = 0; i < field.Count; i += 2)
+				for (int i = 0; i < missionStars.Count; i += 2)
 				{
-					if (i + 1 >= field.Count)
+					if (i + 1 >= missionStars.Count)
 					{
 						break;
 					}
-					int sid = (int)field[i].i;
-					MissionData bySaveID = GetBySaveID(sid);
-					if ((bool)bySaveID)
+					int sid = (int)missionStars[i].i;
+					MissionData missionData = GetBySaveID(sid);
+					if (missionData)
 					{
-						bySaveID.SetStars((int)field[i + 1].i, true);
+						missionData.SetStars((int)missionStars[i + 1].i, true);
 					}
 				}
 			}
@@ -353,26 +285,26 @@ public class MissionManager : MonoBehaviour
 	public static int GetStarsFromSave(JSONObject jsonSave)
 	{
 		int result;
-		if (!(bool)jsonSave)
+		if (!jsonSave)
 		{
 			result = 0;
 		}
 		else
 		{
-			int num = 0;
-			JSONObject field = jsonSave.GetField("m");
-			if ((bool)field && field.type == JSONObject.Type.ARRAY && field.Count > 0)
+			int stars = 0;
+			JSONObject missionStars = jsonSave.GetField("m");
+			if (missionStars && missionStars.type == JSONObject.Type.ARRAY && missionStars.Count > 0)
 			{
-				for (int i = 0; i < field.Count; i += 2)
+				for (int i = 0; i < missionStars.Count; i += 2)
 				{
-					if (i + 1 >= field.Count)
+					if (i + 1 >= missionStars.Count)
 					{
 						break;
 					}
-					num = (int)(num + field[i + 1].i);
+					stars = (int)(stars + missionStars[i + 1].i);
 				}
 			}
-			result = num;
+			result = stars;
 		}
 		return result;
 	}

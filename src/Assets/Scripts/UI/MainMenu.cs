@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class MainMenu : MonoBehaviour {
