@@ -85,8 +85,7 @@ public class Chest : MonoBehaviour
 	{
 		int x = (int)(pos.x/5);
 		int z = (int)(pos.z/5);
-		int cs = x*200 + z;
-		return cs;
+		return x*200 + z;
 	}
 	
 	static public void Remove (Chest c)

@@ -15,12 +15,12 @@ public class CloudSave_Game : CloudSave_GameInterface
 
 	public static bool IsCloudEnabled()
 	{
-		var rhs = 0;
+		bool enabled = false;
 		if (!Platform.testVersionWithoutSaves)
 		{
-			rhs = 1;
+			enabled = true;
 		}
-		return rhs != 0;
+		return enabled;
 	}
 
 	public override string GetTextsLanguageID()
@@ -65,30 +65,30 @@ public class CloudSave_Game : CloudSave_GameInterface
 
 	public override bool CanSendChangedLocalSaveInCurrentLevel()
 	{
-		var rhs = 0;
+		bool canSend = false;
 		if (!String.Equals(Application.loadedLevelName, "loading", StringComparison.OrdinalIgnoreCase))
 		{
-			rhs = 1;
+			canSend = true;
 		}
-		return rhs != 0;
+		return canSend;
 	}
 
 	public override bool ShowCloudSavesConflictMessageBox()
 	{
-		var rhs = 0;
+		bool shown = false;
 		if (String.Equals(Application.loadedLevelName, "mainmenu", StringComparison.OrdinalIgnoreCase))
 		{
 			var gameObject = GameObject.Find("MUI_Camera");
 			if (!gameObject)
 			{
-				rhs = 0;
+				shown = false;
 			}
 			else
 			{
 				var transform = gameObject.transform.Find("CloudConflictMessage");
 				if (!transform)
 				{
-					rhs = 0;
+					shown = false;
 				}
 				else
 				{
@@ -98,11 +98,11 @@ public class CloudSave_Game : CloudSave_GameInterface
 						component.SendMessage("MUISetupHideAll", true, SendMessageOptions.DontRequireReceiver);
 					}
 					transform.gameObject.SetActive(true);
-					rhs = 1;
+					shown = true;
 				}
 			}
 		}
-		return rhs != 0;
+		return shown;
 	}
 
 	public override void PlaySound(CloudSave_GameInterface.SoundType sndType)

@@ -14,7 +14,7 @@ public class FadeInOut : MonoBehaviour
 
 	public FadeInOut()
 	{
-		this.StartTime = (float) -2;
+		this.StartTime = -2f;
 		this.constVal = -1f;
 	}
 
@@ -64,7 +64,7 @@ public class FadeInOut : MonoBehaviour
 			}
 			this.theTexture.SetPixel(0, 0, this.color);
 			this.theTexture.Apply();
-			GUI.DrawTexture(new Rect((float) 0, (float) 0, (float) MUI_Screen.width, (float) MUI_Screen.height), this.theTexture);
+			GUI.DrawTexture(new Rect(0, 0, MUI_Screen.width, MUI_Screen.height), this.theTexture);
 		}
 	}
 }

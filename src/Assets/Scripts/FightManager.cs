@@ -711,7 +711,7 @@ public class FightManager : MonoBehaviour
 	
 	public virtual float CalculateChargeMulFromPath ()
 	{
-		Vector3[] full = new Vector3[(path.Length - 0) + 2];
+		Vector3[] full = new Vector3[path.Length + 2];
 		full [path.Length + 1] = target.GetPos ();
 		full [0] = selected.GetPos ();
 		for (int i = 0; i < path.Length; i++)
@@ -1003,8 +1003,6 @@ public class FightManager : MonoBehaviour
 		
 		enemyTurnText.gameObject.SetActive (false);
 		Gate.StartTurn (eParty.player);
-		
-		Unit u1 = UnitManager.GetUnitByID (1);
 		
 		yield return new WaitForSeconds (1);
 		CameraMove.RestorePos ();

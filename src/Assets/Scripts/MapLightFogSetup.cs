@@ -29,8 +29,8 @@ public class MapLightFogSetup : MonoBehaviour
 		this.fogStart = 40f;
 		this.fogEnd = 90f;
 		this.fogColor = Color.white;
-		this.fogBase = (float) -10;
-		this.fogHeight = (float) 1;
+		this.fogBase = -10f;
+		this.fogHeight = 1f;
 		this.fogUVMul = 1f;
 	}
 
@@ -55,7 +55,7 @@ public class MapLightFogSetup : MonoBehaviour
 			}
 			else
 			{
-				Shader.SetGlobalFloat("_FogBase", (float) -10);
+				Shader.SetGlobalFloat("_FogBase", -10f);
 			}
 		}
 	}
@@ -96,10 +96,10 @@ public class MapLightFogSetup : MonoBehaviour
 		}
 		if (!this.cam)
 		{
-			var fogCamera = UnityEngine.Object.Instantiate(Resources.Load("FogCamera"), new Vector3((float) -100, (float) 20, (float) -100), Quaternion.identity) as GameObject;
+			var fogCamera = UnityEngine.Object.Instantiate(Resources.Load("FogCamera"), new Vector3(-100f, 20f, -100f), Quaternion.identity) as GameObject;
 			this.cam = fogCamera.GetComponent<Camera>();
 			this.cam.targetTexture = MapLightFogSetup.fogTextureR;
-			this.cam.aspect = (float) 1;
+			this.cam.aspect = 1f;
 		}
 	}
 }

@@ -36,7 +36,7 @@ public class Message : MonoBehaviour
         if (!inst)
             return;
 
-        Show(t, (float)0);
+        Show(t, 0f);
     }
 
     public static void Show(string t, float delay)
@@ -66,11 +66,11 @@ public class Message : MonoBehaviour
         inst.text.gameObject.SetActive(true);
         inst.bkg.SetActive(true);
 
-        var di = new Vector3(0.3f, 0.2f, (float)0) / MUI_data.scale;
+        var di = new Vector3(0.3f, 0.2f, 0f) / MUI_data.scale;
         var tSize = inst.text.renderer.bounds.size / MUI_data.scale;
 
 
-        inst.bkg.transform.localScale = new Vector3(tSize.x, tSize.y, (float)1) + di;
+        inst.bkg.transform.localScale = new Vector3(tSize.x, tSize.y, 1f) + di;
         inst.bkg.transform.localPosition = new Vector3(-tSize.x/2, -tSize.y/2, 1f);
 
         inst.bkg.SendMessage("Calculate");
@@ -81,10 +81,10 @@ public class Message : MonoBehaviour
         if (updateBkg)
             UpdateBkg();
 
-        if (!(timeLeft <= 0))
+        if (timeLeft > 0)
         {
             timeLeft -= Time.deltaTime;
-            if (!(timeLeft > 0))
+            if (timeLeft <= 0)
             {
                 timeLeft = 0;
                 Hide();

@@ -30,7 +30,7 @@ public class MessageBox : MonoBehaviour
 
     public virtual void ShowNow(string t)
     {
-        ShowNow(t, false, false, null as ICallable);
+        ShowNow(t, false, false, null);
     }
 
     public virtual void ShowNow(string t, bool _yesno, bool _yesnoreplaced, ICallable _callback)
@@ -41,19 +41,19 @@ public class MessageBox : MonoBehaviour
 
         gameObject.SetActive(true);
         
-        if (!(!buttonClose))
+        if (buttonClose)
             buttonClose.SetActive ( !yesno );
         
-        if (!(!buttonYes))
+        if (buttonYes)
             buttonYes.SetActive (yesno && !yesnoreplaced);
         
-        if (!(!buttonNo))
+        if (buttonNo)
             buttonNo.SetActive (yesno && !yesnoreplaced);
         
-        if (!(!buttonYesR))
+        if (buttonYesR)
             buttonYesR.SetActive (yesno && yesnoreplaced);
         
-        if (!(!buttonNoR))
+        if (buttonNoR)
             buttonNoR.SetActive (yesno && yesnoreplaced);
         
         
@@ -64,7 +64,7 @@ public class MessageBox : MonoBehaviour
 
     static public void Show(string t)
     {
-        Show(t, false, false, null as ICallable);
+        Show(t, false, false, null);
     }
 
     static public void Show(string t, bool _yesno, bool _yesnoreplaced, ICallable _callback)

@@ -108,6 +108,6 @@ public class PlatformCondition : MonoBehaviour
         gameObject.SetActive(show);
 
         if ((!gameObject.activeSelf) && destroyIfNotShow)
-            MonoBehaviour.Destroy(gameObject as UnityEngine.Object);
+            Destroy(gameObject);
     }
 }

@@ -16,8 +16,8 @@ public class StartApplication : MonoBehaviour
     public virtual IEnumerator Start()
     {
 
-        var targetFrameRatePc = 60f;
-        var targetFrameRateAndroid = 30f;
+        var targetFrameRatePc = 60;
+        var targetFrameRateAndroid = 30;
 
         yield return null;
 
@@ -29,10 +29,10 @@ public class StartApplication : MonoBehaviour
         }
 
         if (Platform.winStore || Platform.winStandalone || Platform.macOsStandalone || Platform.linuxStandalone)
-            Application.targetFrameRate = (int)targetFrameRatePc;
+            Application.targetFrameRate = targetFrameRatePc;
         else
         {
-            Application.targetFrameRate = (int)targetFrameRateAndroid;
+            Application.targetFrameRate = targetFrameRateAndroid;
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
 

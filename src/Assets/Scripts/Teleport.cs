@@ -7,26 +7,24 @@ public class Teleport : MonoBehaviour {
     public virtual void Awake() {
         if (teleportedUnits == null) 
             teleportedUnits = new int[16];
-        int index = 0;
-        int[] teleportedUnits_arr = teleportedUnits;
-        for (int index_reverse = teleportedUnits_arr.Length; index < index_reverse; index++) {
-            teleportedUnits_arr[index] = -1;
+        for (int index = 0; index < teleportedUnits.Length; index++) {
+            teleportedUnits[index] = -1;
         }
     }
 
     // Update is called once per frame
     public virtual void Update() {
         if (MUI_Input.bUp) {
-            if (CanTeleport() && this.selected && MUI_Input.hitObjectUp == base.gameObject) {
+            if (CanTeleport() && this.selected && MUI_Input.hitObjectUp == gameObject) {
                 Teleport.currentTeleport = this;
                 UI_Teleport.Show();
             }
 
             this.selected = false;
         } else if (MUI_Input.hitObject) {
-            if (!this.selected && MUI_Input.hitObject == base.gameObject) {
+            if (!this.selected && MUI_Input.hitObject == gameObject) {
                 this.selected = true;
-            } else if (this.selected && MUI_Input.hitObject != base.gameObject) {
+            } else if (this.selected && MUI_Input.hitObject != gameObject) {
                 this.selected = false;
             }
         }
@@ -42,11 +40,9 @@ public class Teleport : MonoBehaviour {
             ((Team)gameObject.GetComponent(typeof(Team))).team = (eTeam)((int)((Team)gameObject.GetComponent(typeof(Team))).team + 1);
         }
 
-        int index = 0;
-        int[] teleportedUnits_arr = Teleport.teleportedUnits;
-        for (int index_reverse = teleportedUnits_arr.Length; index < index_reverse; index++) {
-            if (teleportedUnits_arr[index] < 0) {
-                teleportedUnits_arr[index] = (int)unit.upgrade;
+        for (int index = 0; index < Teleport.teleportedUnits.Length; index++) {
+            if (Teleport.teleportedUnits[index] < 0) {
+                Teleport.teleportedUnits[index] = (int)unit.upgrade;
                 break;
             }
         }
@@ -66,9 +62,8 @@ public class Teleport : MonoBehaviour {
         }
 
         int count = 0;
-        int[] teleportedUnits_arr = Teleport.teleportedUnits;
-        for (int index = 0; index < teleportedUnits_arr.Length; index++)
-            if (teleportedUnits_arr[index] == upgrade) {
+        for (int index = 0; index < Teleport.teleportedUnits.Length; index++)
+            if (Teleport.teleportedUnits[index] == upgrade) {
                 count++;
             }
 
@@ -98,9 +93,8 @@ public class Teleport : MonoBehaviour {
         }
 
         int amount = 0;
-        int[] teleportedUnits_arr = Teleport.teleportedUnits;
-        for (int index = 0; index < teleportedUnits_arr.Length; index++)
-            if (teleportedUnits_arr[index] > -1) {
+        for (int index = 0; index < Teleport.teleportedUnits.Length; index++)
+            if (Teleport.teleportedUnits[index] > -1) {
                 amount++;
             }
 
@@ -124,10 +118,8 @@ public class Teleport : MonoBehaviour {
             Teleport.teleportedUnits = new int[16];
         }
 
-        int index = 0;
-        int[] teleportedUnits_arr = Teleport.teleportedUnits;
-        for (int index_reverse = teleportedUnits_arr.Length; index < index_reverse; index++) {
-            teleportedUnits_arr[index] = -1;
+        for (int index = 0; index < Teleport.teleportedUnits.Length; index++) {
+            Teleport.teleportedUnits[index] = -1;
         }
 
         string[] strArray = str.Split('@');
@@ -136,8 +128,7 @@ public class Teleport : MonoBehaviour {
             return;
         }
 
-        int i = 0;
-        for (i = 0; i < count; i += 1)
+        for (int i = 0; i < count; i++)
             Teleport.teleportedUnits[i] = int.Parse(strArray[i + 1]);
     }
 

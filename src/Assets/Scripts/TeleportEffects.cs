@@ -13,12 +13,12 @@ public class TeleportEffects : MonoBehaviour {
 
     // Update is called once per frame
     public virtual void Update() {
-        if (!(this.time <= Time.time)) {
+        if (this.time > Time.time) {
             return;
         }
 
         this.time = Time.time + 1;
-        int capacity = global::Teleport.GetCapacity();
+        int capacity = Teleport.GetCapacity();
         for (int i = 0; i < effect.Length; i += 1) this.effect[i].SetActive(i < capacity);
         this.mainEffect.SetActive(capacity > 0);
     }

@@ -29,11 +29,8 @@ public class Tutorial : MonoBehaviour
 
     public virtual IEnumerator Idle ()
     {
-        var i = 0;
-        Transform[] points;
-        var count = ( points = point ).Length;
-        for ( ; i < count; i++)
-            points[i].gameObject.SetActive(false);
+        for (var i = 0; i < point.Length; i++)
+            point[i].gameObject.SetActive(false);
         yield return null;
         yield return null;
         FightManager.instance.endTurnButton.SetActive(false);

@@ -126,8 +126,7 @@ public class Unit : MonoBehaviour {
 		yield return null;
 		yield return null;
 		if(uName == string.Empty){
-			int un = (int)upgrade;
-			uName = "tUpgrade_" + un;
+			uName = "tUpgrade_" + (int)upgrade;
 		}
 		uName = Trl.Get(uName);
 		renderer.enabled = false;

@@ -33,33 +33,29 @@ public class UnitIcon_Floating : MonoBehaviour
 			if (MUI_data.Get(eCheck.HighResFX)) 
 			{
 				transform.localScale = new Vector3(1,2,1) * 2.2f;
-				float val = 0.5f;
 				Vector3 p = transform.localPosition;
-				p.y = val;
+				p.y = 0.5f;
 				transform.localPosition = p;
 			}
 			else if (zoom < 0.7f)
 			{
 				transform.localScale = new Vector3(1,2,1) * 1.4f;
-				float val = 2;
 				Vector3 p = transform.localPosition;
-				p.y = val;
+				p.y = 2;
 				transform.localPosition = p;
 			}
 			else 
 			{
 				transform.localScale = new Vector3(1,2,1) * 2.5f;
-				float val = 0.5f;
 				Vector3 p = transform.localPosition;
-				p.y = val;
+				p.y = 0.5f;
 				transform.localPosition = p;
 			}
 			
 			if (unit && unit.simple)
 			{
-				int val = 0;
 				Vector3 p = transform.localPosition;
-				p.y = val;
+				p.y = 0;
 				transform.localPosition = p;
 			}
 		}

@@ -9,8 +9,8 @@ public class MaterialOffset : MonoBehaviour
 
 	public MaterialOffset()
 	{
-		this.tile = new Vector3((float) 2, (float) 2, (float) 0);
-		this.aTile = new Vector3((float) 2, (float) 2, (float) 0);
+		this.tile = new Vector3(2f, 2f, 0f);
+		this.aTile = new Vector3(2f, 2f, 0f);
 	}
 
 	public virtual void Start()

@@ -40,42 +40,41 @@ public class Action
 
 	public virtual void Execute()
 	{
-		Action.eAction eAction = this.action;
-		if (eAction == Action.eAction.showDialogVO)
+		if (action == Action.eAction.showDialogVO)
 		{
 			Dialogue.Show(this.str, this.clip);
 		}
-		else if (eAction == Action.eAction.showDialog)
+		else if (action == Action.eAction.showDialog)
 		{
 			Dialogue.Show(this.str);
 		}
-		else if (eAction == Action.eAction.showDialogAndVictory)
+		else if (action == Action.eAction.showDialogAndVictory)
 		{
 			Dialogue.ShowVictory(this.str);
 		}
-		else if (eAction == Action.eAction.activateNode)
+		else if (action == Action.eAction.activateNode)
 		{
 			if (null != this.go)
 			{
 				this.go.SendMessage("ActiveNode");
 			}
 		}
-		else if (eAction == Action.eAction.deactivateNode)
+		else if (action == Action.eAction.deactivateNode)
 		{
 			if (null != this.go)
 			{
 				this.go.SendMessage("DeactiveNode");
 			}
 		}
-		else if (eAction == Action.eAction.setStep)
+		else if (action == Action.eAction.setStep)
 		{
 			Mission.step = this.id;
 		}
-		else if (eAction == Action.eAction.defeat)
+		else if (action == Action.eAction.defeat)
 		{
 			UI_Victory.Defeat();
 		}
-		else if (eAction == Action.eAction.victory)
+		else if (action == Action.eAction.victory)
 		{
 			Mission.StopLogic();
 			UI_Victory.Victory();
@@ -83,7 +82,7 @@ public class Action
 		else
 		{
 			Unit unitByID;
-			if (eAction == Action.eAction.setUnitNeutral)
+			if (action == Action.eAction.setUnitNeutral)
 			{
 				unitByID = UnitManager.GetUnitByID(this.id);
 				if (null != unitByID)
@@ -91,7 +90,7 @@ public class Action
 					unitByID.SetParty(eParty.neutral);
 				}
 			}
-			else if (eAction == Action.eAction.moveUnitTo)
+			else if (action == Action.eAction.moveUnitTo)
 			{
 				unitByID = UnitManager.GetUnitByID(this.id);
 				if (null != unitByID)
@@ -99,7 +98,7 @@ public class Action
 					unitByID.MoveTo(this.go.transform.position);
 				}
 			}
-			else if (eAction == Action.eAction.removeUnit)
+			else if (action == Action.eAction.removeUnit)
 			{
 				unitByID = UnitManager.GetUnitByID(this.id);
 				if (null != unitByID)
@@ -107,7 +106,7 @@ public class Action
 					Object.Destroy(unitByID.gameObject);
 				}
 			}
-			else if (eAction == Action.eAction.healUnit)
+			else if (action == Action.eAction.healUnit)
 			{
 				unitByID = UnitManager.GetUnitByID(this.id);
 				if (null != unitByID)
@@ -115,29 +114,29 @@ public class Action
 					unitByID.Heal(unitByID.GetMaxHeal());
 				}
 			}
-			else if (eAction == Action.eAction.changeFriendToPlayer)
+			else if (action == Action.eAction.changeFriendToPlayer)
 			{
 				UnitManager.ChangeParty(eParty.friend, eParty.player);
 			}
-			else if (eAction == Action.eAction.changeNeutralToPlayer)
+			else if (action == Action.eAction.changeNeutralToPlayer)
 			{
 				UnitManager.ChangeParty(eParty.neutral, eParty.player);
 				CameraMove.UpdateBoundaries();
 			}
-			else if (eAction == Action.eAction.changeNeutralToFriend)
+			else if (action == Action.eAction.changeNeutralToFriend)
 			{
 				UnitManager.ChangeParty(eParty.neutral, eParty.friend);
 				CameraMove.UpdateBoundaries();
 			}
-			else if (eAction == Action.eAction.changeNeutralToEnemy)
+			else if (action == Action.eAction.changeNeutralToEnemy)
 			{
 				UnitManager.ChangeParty(eParty.neutral, eParty.enemy);
 			}
-			else if (eAction == Action.eAction.extendEnemyViewRange)
+			else if (action == Action.eAction.extendEnemyViewRange)
 			{
 				UnitManager.ExtendViewRange(eParty.enemy);
 			}
-			else if (eAction == Action.eAction.look_at_unitID && (null != (unitByID = UnitManager.GetUnitByID(this.id))))
+			else if (action == Action.eAction.look_at_unitID && (null != (unitByID = UnitManager.GetUnitByID(this.id))))
 			{
 				CameraMove.LookAt(unitByID.transform.position);
 			}
@@ -146,8 +145,7 @@ public class Action
 
 	public virtual void CheckData()
 	{
-		Action.eAction eAction = this.action;
-		if (eAction == Action.eAction.showDialog)
+		if (action == Action.eAction.showDialog)
 		{
 			if (string.IsNullOrEmpty(this.str))
 			{
@@ -158,14 +156,14 @@ public class Action
 				UnityEngine.Debug.LogError("brak dialogu: " + this.str);
 			}
 		}
-		else if (eAction == Action.eAction.deactivateNode || eAction == Action.eAction.activateNode)
+		else if (action == Action.eAction.deactivateNode || action == Action.eAction.activateNode)
 		{
 			if (null == this.go)
 			{
 				UnityEngine.Debug.LogError("brak node to activate");
 			}
 		}
-		else if (eAction == Action.eAction.setStep)
+		else if (action == Action.eAction.setStep)
 		{
 			if (this.id < 0)
 			{
@@ -175,9 +173,9 @@ public class Action
 		else
 		{
 			Unit unitByID;
-			if (eAction != Action.eAction.setUnitNeutral && eAction != Action.eAction.healUnit && eAction != Action.eAction.removeUnit)
+			if (action != Action.eAction.setUnitNeutral && action != Action.eAction.healUnit && action != Action.eAction.removeUnit)
 			{
-				if (eAction == Action.eAction.moveUnitTo)
+				if (action == Action.eAction.moveUnitTo)
 				{
 					unitByID = UnitManager.GetUnitByID(this.id);
 					if (null == unitByID)

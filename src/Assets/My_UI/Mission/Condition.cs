@@ -29,26 +29,25 @@ public class Condition
 	public virtual bool Check()
 	{
 		bool result = false;
-		Condition.eCondition eCondition = this.condition;
-		if (eCondition == Condition.eCondition.stepEqual)
+		if (condition == Condition.eCondition.stepEqual)
 		{
 			if (Mission.step == this.param)
 			{
 				result = true;
 			}
 		}
-		else if (eCondition == Condition.eCondition.turnEqual)
+		else if (condition == Condition.eCondition.turnEqual)
 		{
 			if (Mission.turn == this.param)
 			{
 				result = true;
 			}
 		}
-		else if (eCondition == Condition.eCondition.enemyPartyDestroyed)
+		else if (condition == Condition.eCondition.enemyPartyDestroyed)
 		{
 			result = UnitManager.CountUnits(eParty.enemy) < 1;
 		}
-		else if (eCondition == Condition.eCondition.unitID_destroyed)
+		else if (condition == Condition.eCondition.unitID_destroyed)
 		{
 			if (UnitManager.GetUnitByID(this.param) == null)
 			{
@@ -58,7 +57,7 @@ public class Condition
 		else
 		{
 			Unit unit;
-			if (eCondition == Condition.eCondition.unitID_at_object)
+			if (condition == Condition.eCondition.unitID_at_object)
 			{
 				unit = UnitManager.GetUnitByID(this.param);
 				if (unit != null && (unit.transform.position - this.go.transform.position).magnitude < 5)
@@ -66,7 +65,7 @@ public class Condition
 					result = true;
 				}
 			}
-			else if (eCondition == Condition.eCondition.unitID_at_object_range)
+			else if (condition == Condition.eCondition.unitID_at_object_range)
 			{
 				unit = UnitManager.GetUnitByID(this.param);
 				if (unit != null && (unit.transform.position - this.go.transform.position).magnitude < 5 * (this.range + 1))
@@ -74,18 +73,18 @@ public class Condition
 					result = true;
 				}
 			}
-			else if (eCondition == Condition.eCondition.objectRemoved)
+			else if (condition == Condition.eCondition.objectRemoved)
 			{
 				if (this.go == null)
 				{
 					result = true;
 				}
 			}
-			else if (this.condition == Condition.eCondition.always_true)
+			else if (condition == Condition.eCondition.always_true)
 			{
 				result = true;
 			}
-			else if (eCondition == Condition.eCondition.hp_below)
+			else if (condition == Condition.eCondition.hp_below)
 			{
 				unit = UnitManager.GetUnitByID(this.param);
 				if (unit != null && unit.GetHP() < this.range)
@@ -99,8 +98,7 @@ public class Condition
 
 	public virtual void CheckData()
 	{
-		Condition.eCondition eCondition = this.condition;
-		if (eCondition == Condition.eCondition.hp_below || eCondition == Condition.eCondition.unitID_destroyed)
+		if (condition == Condition.eCondition.hp_below || condition == Condition.eCondition.unitID_destroyed)
 		{
 			if (UnitManager.GetUnitByID(this.param) == null)
 			{

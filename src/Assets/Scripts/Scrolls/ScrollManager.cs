@@ -140,7 +140,6 @@ public class ScrollManager : MonoBehaviour
   public virtual void PreparePhase2(GameObject selectedHex)
   {
     phase = 2; // ak mame pouzit skrolu
-    GameObject hexU = hex2red;
     Vector3[] hPos = null;
     Vector3 cPos = Map.World2Cube(selectedHex.transform.position);
 
@@ -151,7 +150,7 @@ public class ScrollManager : MonoBehaviour
     hexes = new GameObject[hPos.Length];
     for (int j = 0; j < hPos.Length; j++)
     {
-      if (cPos == hPos[j]) hexes[j] = (GameObject)Instantiate(hexU, Map.Cube2World(hPos[j]), hexU.transform.rotation);
+      if (cPos == hPos[j]) hexes[j] = (GameObject)Instantiate(hex2red, Map.Cube2World(hPos[j]), hex2red.transform.rotation);
       else
       {
         hexes[j] = (GameObject)Instantiate(sParam.castHex, Map.Cube2World(hPos[j]), sParam.castHex.transform.rotation);
@@ -298,7 +297,7 @@ public class ScrollManager : MonoBehaviour
 
       GameObject go = (GameObject)Instantiate(missilePrefab, p + new Vector3(8,20,0), Quaternion.identity);			
       MissileVertical mis = (MissileVertical)go.GetComponent (typeof(MissileVertical));
-      if (mis) mis.SetData(p, (float)damage);  
+      if (mis) mis.SetData(p, damage);  
       yield return new WaitForSeconds(Random.Range(0.5f, 4)/hPos.Length);
     }
   }
@@ -318,7 +317,7 @@ public class ScrollManager : MonoBehaviour
 
       GameObject go = (GameObject)Instantiate(missilePrefab, p, Quaternion.identity);			
       MissileDirect mis = (MissileDirect)go.GetComponent (typeof(MissileDirect));
-      if (mis) mis.SetData((float)damage);  
+      if (mis) mis.SetData(damage);  
       yield return new WaitForSeconds(Random.Range(0.5f, 4)/hPos.Length);
     }
   }

@@ -91,12 +91,12 @@ public class UI_House : MonoBehaviour {
         if (level > 0) {
             if (level < this.uPar.maxVal) {
                 this.upgradeButton.SetActive(true);
-                this.upgradeButton.SendMessage("SetEnabled", (bool)(gemCost <= Player.GetGems()));
+                this.upgradeButton.SendMessage("SetEnabled", gemCost <= Player.GetGems());
             } else
                 this.upgradeButton.SetActive(false);
         } else {
             this.buildButton.SetActive(true);
-            this.buildButton.SendMessage("SetEnabled", (bool)(gemCost <= Player.GetGems()) && this.uPar.IsPreviousAvailable());
+            this.buildButton.SendMessage("SetEnabled", gemCost <= Player.GetGems() && this.uPar.IsPreviousAvailable());
         }
 
         this.unit = null;
@@ -112,7 +112,7 @@ public class UI_House : MonoBehaviour {
             if (uPar.GetUnitsCount() < 6) {
                 this.recruitButton.SetActive(true);
                 this.rPrice.text = string.Empty + this.RecruitPrice();
-                this.recruitButton.SendMessage("SetEnabled", (bool)(this.RecruitPrice() <= Player.GetGold()));
+                this.recruitButton.SendMessage("SetEnabled", this.RecruitPrice() <= Player.GetGold());
             } else {
                 this.recruitButton.SetActive(false);
             }
@@ -142,7 +142,7 @@ public class UI_House : MonoBehaviour {
     }
 
     public virtual int RecruitPrice() {
-        return (bool)this.unit ? this.unit.RecruitPrice() : 0;
+        return this.unit ? this.unit.RecruitPrice() : 0;
     }
 
     public virtual void Recruit() {

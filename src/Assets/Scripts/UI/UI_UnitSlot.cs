@@ -28,7 +28,7 @@ public class UI_UnitSlot : MonoBehaviour {
             return;
         }
 
-        global::Teleport.CreateUnit(this.unit);
+        Teleport.CreateUnit(this.unit);
         UI_Teleport.instance.Hide();
     }
 }
