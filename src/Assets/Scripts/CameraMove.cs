@@ -121,13 +121,13 @@ public class CameraMove : MonoBehaviour
 		zoom = Mathf.Clamp (zoom, 0, 1);
 		if (MUI_data.Get (eCheck.busyMenu))
 		{
-			MUI_data.Set (3, (zoom > 0.3f) ? false : true);
-			MUI_data.Set (4, false);
+			MUI_data.Set ((int)eCheck.zoomSoldiers, (zoom > 0.3f) ? false : true);
+			MUI_data.Set ((int)eCheck.zoomNoIcons, false);
 		}
 		else
 		{
-			MUI_data.Set (3, (zoom < 0.7f));
-			MUI_data.Set (4, (zoom > 0.3f) ? false : true);
+			MUI_data.Set ((int)eCheck.zoomSoldiers, (zoom < 0.7f));
+			MUI_data.Set ((int)eCheck.zoomNoIcons, (zoom > 0.3f) ? false : true);
 		}
 		float an = 45 + zoom*20;
 		Vector3 euler = transform.localEulerAngles;

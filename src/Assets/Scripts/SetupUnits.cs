@@ -23,11 +23,11 @@ public class SetupUnits : MonoBehaviour
     if (mat != null) return;
 
     mat = new Material[5];
-    mat[0] = Resources.Load("Party/hexPlayer") as Material;
-    mat[1] = Resources.Load("Party/hexEnemy") as Material;
-    mat[2] = Resources.Load("Party/hexNeutral") as Material;
-    mat[3] = Resources.Load("Party/hexFriend") as Material;
-    mat[4] = Resources.Load("Party/hexRage") as Material;
+    mat[(int)eParty.player] = Resources.Load("Party/hexPlayer") as Material;
+    mat[(int)eParty.enemy] = Resources.Load("Party/hexEnemy") as Material;
+    mat[(int)eParty.neutral] = Resources.Load("Party/hexNeutral") as Material;
+    mat[(int)eParty.friend] = Resources.Load("Party/hexFriend") as Material;
+    mat[(int)eParty.rage] = Resources.Load("Party/hexRage") as Material;
   }
 
   public virtual void SetParty()

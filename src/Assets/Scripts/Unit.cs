@@ -785,7 +785,7 @@ public class Unit : MonoBehaviour {
 			str+= attackRange;
 		str += "\n" + moveRange;
 		str += "\n" + RecruitPrice();
-		if(Upgrades.GetParam(98).GetVal()>0)
+		if(Upgrades.GetParam((int)eUpgrade.cheapTeleport).GetVal()>0)
 			str += "\n" + (teleportCost/2);
 		else			
 			str += "\n" + teleportCost;
@@ -815,7 +815,7 @@ public class Unit : MonoBehaviour {
 		else
 			str+= attackRange;
 		str += "\n" + moveRange;
-		if(Upgrades.GetParam(98).GetVal()>0)
+		if(Upgrades.GetParam((int)eUpgrade.cheapTeleport).GetVal()>0)
 			str += "\n" + (teleportCost/2);
 		else			
 			str += "\n" + teleportCost;

@@ -153,9 +153,8 @@ public class UnitIcon_Floating_New : MonoBehaviour
         vertices[ 9] = new Vector3(mc.z, mc.y, dz); uv[ 9] = new Vector2(0.01f, 0.01f); uv2[ 9] = new Vector2((counter+1) * 0.1f, 0.0625f);
         vertices[10] = new Vector3(mc.x, mc.w, dz); uv[10] = new Vector2(0.0f, 0.0f); uv2[10] = new Vector2(counter * 0.1f, 0.0f);
         vertices[11] = new Vector3(mc.z, mc.w, dz); uv[11] = new Vector2(0.01f, 0.0f); uv2[11] = new Vector2((counter+1) * 0.1f, 0.0f);
-        Color w = new Color(1,1,1,1); 
         int i;
-        for (i = 8; i < 20; i++) colors[i] = w;
+        for (i = 8; i < 20; i++) colors[i] = Color.white;
         
         vertices[12] = new Vector3(ml.x, ml.y, dz); uv[12] = new Vector2(0.0f, 0.01f); uv2[12] = new Vector2((level/8f), 0.125f);
         vertices[13] = new Vector3(ml.z, ml.y, dz); uv[13] = new Vector2(0.01f, 0.01f); uv2[13] = new Vector2((level+1)/8f, 0.125f);

@@ -10,7 +10,7 @@ public class UnitLoader : MonoBehaviour
 		int count = 0;
 		string race = Player.GetCurrentRacePrefix();
 		
-		for (eUpgrade i = eUpgrade.human_ShieldBearer; (int)i < 307; i++)
+		for (eUpgrade i = eUpgrade.human_ShieldBearer; i < eUpgrade.num; i++)
 		{
 			if (i == eUpgrade.human_Hero1) continue;
 			

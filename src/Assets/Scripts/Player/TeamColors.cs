@@ -6,7 +6,7 @@ public class TeamColors
 {
   // race (eRace) of each eTeam; -1 for the teams that keep their own colours
   [System.NonSerialized]
-  private static int[] raceOfTeam = { -1, 0, -1, -1, 3, -1, 1, -1, 2 };
+  private static int[] raceOfTeam = { -1, (int)eRace.human, -1, -1, (int)eRace.dwarf, -1, (int)eRace.greenskin, -1, (int)eRace.elf };
 
   public static void UpdateColors()
   {

@@ -35,8 +35,8 @@ public class ScrollManager : MonoBehaviour
 
   public virtual void Start()
   {
-    castRange = Upgrades.GetParam(20).GetVal()+4;
-    castCount = Upgrades.GetParam(21).GetVal();
+    castRange = Upgrades.GetParam((int)eUpgrade.human_ScrollRange).GetVal()+4;
+    castCount = Upgrades.GetParam((int)eUpgrade.human_ScrollCount).GetVal();
   }
 
   static public bool Busy()
@@ -61,7 +61,7 @@ public class ScrollManager : MonoBehaviour
 
     if (turn != Mission.turn){
       turn = Mission.turn;
-      castCount = Upgrades.GetParam(21).GetVal();
+      castCount = Upgrades.GetParam((int)eUpgrade.human_ScrollCount).GetVal();
     }
 
     Vector3 cPos = FightManager.selected.GetPos();
@@ -86,7 +86,7 @@ public class ScrollManager : MonoBehaviour
       {
         instance.phase = 1;
 
-        if ((int)sParam.id > 100) 
+        if (sParam.id > eScroll.___POTIONS___) 
         {
           t += "\n\n"+Trl.Get("tTapUnitToDrink");
         }
@@ -250,33 +250,33 @@ public class ScrollManager : MonoBehaviour
 
     switch (scrollID)
     {
-      case 11:
+      case (int)eScroll.poison_cloud:
         u.Hit(sParam.damage, null);
         break;
-      case 101:
+      case (int)eScroll.healing_50:
         u.Heal(50);
         break;
-      case 102:
+      case (int)eScroll.healing_100:
         u.Heal(100);
         break;
-      case 103:
+      case (int)eScroll.healing_200:
         u.Heal(200);
         break;
-      case 1:
-      case 2:
+      case (int)eScroll.spawn_Skeletons:
+      case (int)eScroll.spawn_SkeletonsArchers:
         Instantiate(sParam.prefab, selectedHex.transform.position, Quaternion.identity);
         break;
-      case 3: // mind control
+      case (int)eScroll.rage: // mind control
         u.SetParty(eParty.rage);
         u.viewRange = 55; // vid vsetky enemies
         break;
-      case 16:
+      case (int)eScroll.mindControl:
         u.SetParty(eParty.player);
         break;
-      case 7:
+      case (int)eScroll.fireRain:
         StartCoroutine(DeployRangeSpell(sParam.prefab, selectedHex.transform.position, 100));
         break;
-      case 8:
+      case (int)eScroll.storm:
         StartCoroutine(DeployDirectSpell(sParam.prefab, selectedHex.transform.position, 40));
         break;
     }
