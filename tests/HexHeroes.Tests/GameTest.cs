@@ -24,7 +24,7 @@ public abstract class GameTest : IDisposable
 			var f = typeof(Trl).GetField(n, BindingFlags.Static | BindingFlags.NonPublic);
 			f.SetValue(null, f.FieldType == typeof(string) ? "" : f.FieldType == typeof(bool) ? (object)false : null);
 		}
-		Trl.updatedCHangedSystemLanguageID = false;
+		Trl.updatedChangedSystemLanguageID = false;
 		Application.systemLanguage = SystemLanguage.English;
 	}
 

@@ -12,7 +12,7 @@ public class AnimatedCharacter : MonoBehaviour {
 	public eSoundFX attackSound = eSoundFX.none;
 	public eSoundFX moveSound = eSoundFX.none;
 	public BodyState state = BodyState.idle;
-	Vector3 target;
+	Vector3 destination;
 	bool muted;
 	bool visible = true;
 
@@ -23,10 +23,10 @@ public class AnimatedCharacter : MonoBehaviour {
 	public virtual void Update() {
 		if (state != BodyState.move)
 			return;
-		Vector3 d = target - transform.position;
+		Vector3 d = destination - transform.position;
 		float step = runSpeed * Time.deltaTime;
 		if (d.magnitude <= step) {
-			transform.position = target;
+			transform.position = destination;
 			state = BodyState.idle;
 			return;
 		}
@@ -39,7 +39,7 @@ public class AnimatedCharacter : MonoBehaviour {
 	public virtual void MoveTo(Vector3 p) {
 		if (state == BodyState.dead)
 			return;
-		target = p;
+		destination = p;
 		if (!Animated()) {
 			transform.position = p;
 			state = BodyState.idle;

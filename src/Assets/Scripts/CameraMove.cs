@@ -15,7 +15,7 @@ public class CameraMove : MonoBehaviour
 	static public float zoom = 0.5f;
 	static public bool locZoom;
 
-	private float dumper = 9;
+	private float damper = 9;
 
 	static Vector3 savePos;
 
@@ -75,7 +75,7 @@ public class CameraMove : MonoBehaviour
 	{
 		moveToPos = pos;
 		instance.newY = pos.y;
-		instance.dumper = 3;
+		instance.damper = 3;
 		instance.Clamp ();
 	}
 
@@ -83,7 +83,7 @@ public class CameraMove : MonoBehaviour
 	static public void RestorePos ()
 	{
 		moveToPos = savePos;
-		instance.dumper = 3;
+		instance.damper = 3;
 	}
 
 	public virtual void Update () 
@@ -94,7 +94,7 @@ public class CameraMove : MonoBehaviour
 		{
 			if (MUI_Input.drag && !BuildBaseWindow.drag)
 			{
-				dumper = 9;
+				damper = 9;
 				float sp = (9f + zoom*25) / MUI_Screen.height;
 				sp *= 1.5f;
 				moveToPos -= MUI_Input.vDrag.x * sp * pivot.right;
@@ -113,7 +113,7 @@ public class CameraMove : MonoBehaviour
 		else if (y < newY - 1) y += Mathf.Min (0.9f, Time.deltaTime*9);
 		moveToPos.y = y;
 		if ((t.parent.position - moveToPos).sqrMagnitude > 0.01f)
-			pivot.position = Vector3.Lerp (pivot.position, moveToPos, Time.deltaTime*dumper);
+			pivot.position = Vector3.Lerp (pivot.position, moveToPos, Time.deltaTime*damper);
 	}
 
 	public virtual void Clamp ()

@@ -668,7 +668,7 @@ public class FightManager : MonoBehaviour
 			armorMul = target.GetShieldMul (selected);
 		else
 				armorMul = target.GetArmorMul (selected);
-		float heightMul = target.GetHeigthMul (selected);
+		float heightMul = target.GetHeightMul (selected);
 		float chargeMul;
 		if (path != null && selected.type == eUnitType.calvary)
 			chargeMul = CalculateChargeMulFromPath ();
@@ -951,7 +951,7 @@ public class FightManager : MonoBehaviour
 			enemyTurnText.text = Trl.Get ("tRageTurn") + "\n" + i + " / " + ul.Length;
 			i ++;
 			yield return StartCoroutine (UnitTurn (u));
-			TurnToBiggestThread (u);
+			TurnToBiggestThreat (u);
 			u.ClearScrolls ();
 		}
 		
@@ -964,9 +964,9 @@ public class FightManager : MonoBehaviour
 			Unit u = ul [i];
 			enemyTurnText.text = Trl.Get ("tFriendTurn") + "\n" + (i+1) + " / " + ul.Length;
 			yield return StartCoroutine (UnitTurn (u));
-			TurnToBiggestThread (u);
+			TurnToBiggestThreat (u);
 			u.ClearScrolls ();
-			int j = FindNearerst (ul, i);
+			int j = FindNearest (ul, i);
 			if (j > i + 1)
 			{
 				u = ul [j];
@@ -984,9 +984,9 @@ public class FightManager : MonoBehaviour
 			Unit u = ul [i];
 			enemyTurnText.text = Trl.Get ("tEnemyTurn") + "\n" + (i+1) + " / " + ul.Length;
 			yield return StartCoroutine (UnitTurn (u));
-			TurnToBiggestThread (u);
+			TurnToBiggestThreat (u);
 			u.ClearScrolls ();
-			int j = FindNearerst (ul, i);
+			int j = FindNearest (ul, i);
 			if (j > i + 1)
 			{
 				u = ul [j];
@@ -1008,7 +1008,7 @@ public class FightManager : MonoBehaviour
 		CameraMove.RestorePos ();
 	}
 	
-	public virtual int FindNearerst (Unit[] u, int index)
+	public virtual int FindNearest (Unit[] u, int index)
 	{
 		if (index <0 || index >= u.Length - 1)
 			return -1;
@@ -1063,15 +1063,15 @@ public class FightManager : MonoBehaviour
 		else
 			p = new Vector3[1];
 		p [0] = u.GetPos ();
-		Vector3 target1 = p [0];
+		Vector3 attackFrom = p [0];
 		Unit enemy = null;
 		float val = -1;
 		for (int j = 0; j < p.Length; j++)
 		if (IsFree(p[j]) || j == 0)
 		{
-			Vector3 oldPos = p[j];
+			Vector3 candidatePos = p[j];
 			u.SetPos (p [j]);
-			Unit[] targets = UnitManager.GetUnitsInRange (oldPos, u.attackRangeMin, u.attackRange, u.party, !u.mortar, true);
+			Unit[] targets = UnitManager.GetUnitsInRange (candidatePos, u.attackRangeMin, u.attackRange, u.party, !u.mortar, true);
 			if (targets != null && targets.Length > 0)
 			{
 				u.SetPos (p[0]);
@@ -1084,7 +1084,7 @@ public class FightManager : MonoBehaviour
 					if (value > val)
 					{
 						enemy = target;
-						target1 = oldPos;
+						attackFrom = candidatePos;
 						val  = value;
 					}
 				}
@@ -1093,13 +1093,13 @@ public class FightManager : MonoBehaviour
 		u.SetPos (p[0]);
 		if (enemy && Map.Distance (enemy.GetPos (), u.GetPos ()) <= u.viewRange)
 		{
-			if (target1 != u.GetPos ())
+			if (attackFrom != u.GetPos ())
 			{
-				Vector3[] path = Map.GetPath (u.GetPos (), target1, u.type);
+				Vector3[] path = Map.GetPath (u.GetPos (), attackFrom, u.type);
 				if (path == null)
 				    yield break;
 				if (visible)
-					CameraMove.LookAt (u.transform.position * 0.3f + 0.7f * Map.Cube2World (target1));
+					CameraMove.LookAt (u.transform.position * 0.3f + 0.7f * Map.Cube2World (attackFrom));
 				yield return StartCoroutine(u.Move (path));
 			}
 			if (visible)
@@ -1121,7 +1121,7 @@ public class FightManager : MonoBehaviour
 		}
 	}
 	
-	public virtual void TurnToBiggestThread (Unit u) 
+	public virtual void TurnToBiggestThreat (Unit u) 
 	{
 	}
 	

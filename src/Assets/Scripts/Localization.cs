@@ -3,12 +3,12 @@ using UnityEngine;
 [System.Serializable]
 public class Localization : MonoBehaviour
 {
-    string oryginalText;
+    string originalText;
     
 
     public Localization()
     {
-        this.oryginalText = string.Empty;
+        this.originalText = string.Empty;
     }
 
     
@@ -25,17 +25,17 @@ public class Localization : MonoBehaviour
         if (!l)
             return;
 
-        if (oryginalText == string.Empty)
-            oryginalText = l.text;
+        if (originalText == string.Empty)
+            originalText = l.text;
 
-        l.text = Trl.Get(oryginalText);
+        l.text = Trl.Get(originalText);
         l.gameObject.SendMessage("TextChanged", SendMessageOptions.DontRequireReceiver);
     }
 
     public virtual void TranslateFromStart()
     {
         var l = GetComponent(typeof(TextMesh)) as TextMesh;
-        oryginalText = l.text;
+        originalText = l.text;
         this.Translate();
     }
 }

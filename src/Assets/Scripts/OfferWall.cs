@@ -177,10 +177,10 @@ public class OfferWall: MonoBehaviour
 
 		OfferWallItem currentOffer = null;
 
-		List<OfferWallItem> offerItems = new List<OfferWallItem>();
+		List<OfferWallItem> offers = new List<OfferWallItem>();
 
 		string currentLanguage = Trl.GetLanguage();
-		string stringAddition = null;
+		string keyLanguage = null;
 
 		for (int i = 0; i < keys.Length; i++)
 		{
@@ -191,21 +191,21 @@ public class OfferWall: MonoBehaviour
 			else if (String.Equals(key,"ID", StringComparison.OrdinalIgnoreCase))
 			{
 				currentOffer = new OfferWallItem();
-				offerItems.Add (currentOffer);
+				offers.Add (currentOffer);
 				currentOffer.id = values[i];
 			}
 			else if (key.StartsWith(configKeyNameStart, StringComparison.OrdinalIgnoreCase))
 			{ // read daily offer Name_LANG - e.g. "Name_EN"
-				stringAddition = key.Substring(configKeyNameStart.Length);
+				keyLanguage = key.Substring(configKeyNameStart.Length);
 				// current language always wins, EN only when nothing set yet
-				if (String.Equals(stringAddition, currentLanguage, StringComparison.OrdinalIgnoreCase) || String.Equals(stringAddition, "EN", StringComparison.OrdinalIgnoreCase) && currentOffer.name.Length == 0)
+				if (String.Equals(keyLanguage, currentLanguage, StringComparison.OrdinalIgnoreCase) || String.Equals(keyLanguage, "EN", StringComparison.OrdinalIgnoreCase) && currentOffer.name.Length == 0)
 					currentOffer.name = values[i];
 			}
 			else if (key.StartsWith (configKeyDescStart, StringComparison.OrdinalIgnoreCase))
 			{ // read daily offer Description_LANG - e.g. "Description_EN"
-				stringAddition = key.Substring(configKeyDescStart.Length);
+				keyLanguage = key.Substring(configKeyDescStart.Length);
 				// current language always wins, EN only when nothing set yet
-				if (String.Equals(stringAddition, currentLanguage, StringComparison.OrdinalIgnoreCase) || String.Equals(stringAddition, "EN", StringComparison.OrdinalIgnoreCase) && currentOffer.description.Length == 0)
+				if (String.Equals(keyLanguage, currentLanguage, StringComparison.OrdinalIgnoreCase) || String.Equals(keyLanguage, "EN", StringComparison.OrdinalIgnoreCase) && currentOffer.description.Length == 0)
 					currentOffer.description = values[i].Replace("\\n", "\n");
 			}
 			else if (String.Equals(key, "GoogleBundleID", StringComparison.OrdinalIgnoreCase))
@@ -248,16 +248,16 @@ public class OfferWall: MonoBehaviour
 			else if (String.Equals(key, "Reward", StringComparison.OrdinalIgnoreCase)) int.TryParse(values[i], out currentOffer.goldReward);
 		}
 
-		for (int i=0; i<offerItems.Count; )
+		for (int i=0; i<offers.Count; )
 		{
-			if (offerItems[i].bundleID.Length == 0)
+			if (offers[i].bundleID.Length == 0)
 			{
-				offerItems.RemoveAt(i);
+				offers.RemoveAt(i);
 			}
 			else i++;
 		}
 
-		return offerItems.ToArray();
+		return offers.ToArray();
 	}
 
 	public virtual OfferWallItem GetOfferByID(string id)

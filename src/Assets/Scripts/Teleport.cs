@@ -35,9 +35,9 @@ public class Teleport : MonoBehaviour {
             return;
         }
 
-        GameObject gameObject = (GameObject)Object.Instantiate(unit.gameObject, Teleport.currentTeleport.transform.position, Quaternion.identity);
-        if (gameObject.GetComponent(typeof(Team)) != null) {
-            ((Team)gameObject.GetComponent(typeof(Team))).team = (eTeam)((int)((Team)gameObject.GetComponent(typeof(Team))).team + 1);
+        GameObject clone = (GameObject)Object.Instantiate(unit.gameObject, Teleport.currentTeleport.transform.position, Quaternion.identity);
+        if (clone.GetComponent(typeof(Team)) != null) {
+            ((Team)clone.GetComponent(typeof(Team))).team = (eTeam)((int)((Team)clone.GetComponent(typeof(Team))).team + 1);
         }
 
         for (int index = 0; index < Teleport.teleportedUnits.Length; index++) {
@@ -71,16 +71,16 @@ public class Teleport : MonoBehaviour {
     }
 
     public static int GetCapacity() {
-        int onMisionTeleports = 0;
+        int capacity = 0;
         if (Skirmish.skirmish) {
-            onMisionTeleports = 7 - GetAllTeleportedUnitsCount();
+            capacity = 7 - GetAllTeleportedUnitsCount();
         } else {
-            UParam uh_ArmySize = Upgrades.GetParam((int)eUpgrade.human_ArmySize);
-            UParam teleport_slot = Upgrades.GetParam((int)eUpgrade.extraTeleportSlot);
-            onMisionTeleports = (uh_ArmySize && teleport_slot) ? uh_ArmySize.GetVal() + teleport_slot.GetVal() - GetAllTeleportedUnitsCount() : 0;
+            UParam armySize = Upgrades.GetParam((int)eUpgrade.human_ArmySize);
+            UParam extraSlot = Upgrades.GetParam((int)eUpgrade.extraTeleportSlot);
+            capacity = (armySize && extraSlot) ? armySize.GetVal() + extraSlot.GetVal() - GetAllTeleportedUnitsCount() : 0;
         }
 
-        return onMisionTeleports;
+        return capacity;
     }
 
     public static bool CanTeleport() {

@@ -4,12 +4,12 @@ using UnityEngine;
 public class TranslateFormat : MonoBehaviour
 {
     public string param;
-    string oryginalText;
+    string originalText;
     
     public TranslateFormat()
     {
         this.param = string.Empty;
-        this.oryginalText = string.Empty;
+        this.originalText = string.Empty;
     }
 
     
@@ -26,17 +26,17 @@ public class TranslateFormat : MonoBehaviour
         if (!l)
             return;
 
-        if (oryginalText == string.Empty)
-            oryginalText = l.text;
+        if (originalText == string.Empty)
+            originalText = l.text;
 
-        l.text = Trl.GetFormat(oryginalText, param);
+        l.text = Trl.GetFormat(originalText, param);
         l.gameObject.SendMessage("TextChanged", SendMessageOptions.DontRequireReceiver);
     }
 
     public virtual void TranslateFromStart()
     {
         var l = GetComponent(typeof(TextMesh)) as TextMesh;
-        oryginalText = l.text;
+        originalText = l.text;
         this.Translate();
     }
 }

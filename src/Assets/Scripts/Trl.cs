@@ -15,7 +15,7 @@ public partial class Trl : MonoBehaviour
     static bool initialized;
 
     [NonSerialized]
-    public static bool updatedCHangedSystemLanguageID;
+    public static bool updatedChangedSystemLanguageID;
 
     public static string GetSystemLanguageID()
     {
@@ -72,10 +72,10 @@ public partial class Trl : MonoBehaviour
     public static void UpdateChangedSystemLanguageID()
     {
 
-        if (updatedCHangedSystemLanguageID)
+        if (updatedChangedSystemLanguageID)
             return;
         
-        updatedCHangedSystemLanguageID = true;
+        updatedChangedSystemLanguageID = true;
 
         var systemLanguageID = GetSystemLanguageID();
         

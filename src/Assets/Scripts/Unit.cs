@@ -352,12 +352,12 @@ public class Unit : MonoBehaviour {
 	
 	public virtual void Join(Unit u) {
 		float spread = Map.Spread(transform.position);
-		int num = count;
+		int oldCount = count;
 		count += u.count;
 		for(int c=0; c<u.count; c++){
 			u.soldier[c].MuteSteps();
-			soldier[num + c] = u.soldier[c];
-			u.soldier[c].MoveTo(transform.position + spread * Offset(num + c));
+			soldier[oldCount + c] = u.soldier[c];
+			u.soldier[c].MoveTo(transform.position + spread * Offset(oldCount + c));
 			u.soldier[c] = null;
 		}
 		HP += u.HP;
@@ -417,7 +417,7 @@ public class Unit : MonoBehaviour {
 		float runTime = Map.cellSizeX * 0.85f / soldier[0].runSpeed;
 		runTime -= count * 0.05f;
 		chargeMul = 1;
-		int num = 0;
+		int steps = 0;
 		chargeDir = Vector3.zero;
 		VoiceManager.Play(this, eVO.move);
 		if(!MUI_data.Get(eCheck.chComplexSelect) && visible)
@@ -438,10 +438,10 @@ public class Unit : MonoBehaviour {
 				Vector3 direction = transform.position - prev;
 				direction.y = 0;
 				direction = direction.normalized;
-				if(num==0 || Vector3.Dot(chargeDir, direction)>0.98f)
+				if(steps==0 || Vector3.Dot(chargeDir, direction)>0.98f)
 					chargeMul+=0.5f;
 				chargeDir = direction;
-				num++;
+				steps++;
 				if(chargeMul>2.5f)
 					chargeMul = 2.5f;
 			}
@@ -656,7 +656,7 @@ public class Unit : MonoBehaviour {
 		return 1.0f;
 	}
 	
-	public virtual float GetHeigthMul(Unit attacker) {
+	public virtual float GetHeightMul(Unit attacker) {
 		if(attacker.attackRange == 1)
 			return 1.0f;
 		float deltaHeight = attacker.transform.position.y - transform.position.y;
@@ -666,7 +666,7 @@ public class Unit : MonoBehaviour {
 	public virtual float GetTakenDamage(float damage, Unit attacker) {
 		if(attacker!=null){
 			damage *= GetShieldMul(attacker);
-			damage *= GetHeigthMul(attacker);
+			damage *= GetHeightMul(attacker);
 		}
 		damage *= GetArmorMul(attacker);
 		return damage;
@@ -739,12 +739,12 @@ public class Unit : MonoBehaviour {
 		else
 			str+= "\n";
 		str+= Trl.Get("tHPShort") + " " + health;
-		bool first = false;
+		bool hasArmour = false;
 		if(armor>0){
-			first = true;
+			hasArmour = true;
 		}else if(shield>0)
-			first = true;
-		if(first)
+			hasArmour = true;
+		if(hasArmour)
 			str += "\n" + Trl.Get("tArmourShort") + " " + armor + "% / " + shield + "%";
 		if(dmg>0){
 			str += "\n" + Trl.Get("tDamageShort") + " ";
@@ -752,7 +752,7 @@ public class Unit : MonoBehaviour {
 				str += (cnt*dmg).ToString();
 			else
 				str += dmg.ToString();
-			if(!first)
+			if(!hasArmour)
 				if(attackRangeMin>1)
 					str += "\n" + Trl.Get("tRangeShort") + " " + attackRangeMin + " - " + attackRange;
 				else if(attackRange>1)
@@ -760,7 +760,7 @@ public class Unit : MonoBehaviour {
 				else
 					str += "\n";
 		}else{
-			if(first)
+			if(hasArmour)
 				str += "\n";
 			else
 				str += "\n\n";
@@ -769,16 +769,16 @@ public class Unit : MonoBehaviour {
 	}
 	public virtual string GetTextForUpgrades() {
 		int cnt = Mathf.Min(count ,Player.GetTeamSize());
-		int a;
+		int attackers;
 		if(attackRange>1)
-			a = cnt;
+			attackers = cnt;
 		else
-			a = Mathf.Min(3, cnt);
+			attackers = Mathf.Min(3, cnt);
 		string str = cnt + "\n";
 		str += (HP * cnt) + "\n";
 		str += armor+ "%\n";
 		str += shield + "%\n";
-		str += (attack * a) + "\n";
+		str += (attack * attackers) + "\n";
 		if(attackRangeMin>1)
 			str+= attackRangeMin + " - " + attackRange;
 		else
@@ -801,15 +801,15 @@ public class Unit : MonoBehaviour {
 
 	public virtual string GetTextForUnitSlot() {
 		int cnt = Mathf.Min(count ,Player.GetTeamSize());
-		int a = cnt;
+		int attackers = cnt;
 		if(attackRange==1)
-			a = Mathf.Min(cnt, 3);
+			attackers = Mathf.Min(cnt, 3);
 		
 		string str = cnt + "\n";
 		str += (HP * cnt) + "\n";
 		str += armor+ "%\n";
 		str += shield + "%\n";
-		str += (a * attack) + "\n";
+		str += (attackers * attack) + "\n";
 		if(attackRangeMin>1)
 			str+= attackRangeMin + " - " + attackRange;
 		else
@@ -928,17 +928,17 @@ public class Unit : MonoBehaviour {
 		if(scrolls==null)
 			return "0";
 		string save = string.Empty;
-		int num = 0;
+		int savedCount = 0;
 		foreach(Scroll s in scrolls){
 			if(s!=null){
 				if(s.GetTurns()>0){
-					num++;
+					savedCount++;
 					int id = (int)s.GetID();
 					save += id + ";" + s.GetTurns() + ";";
 				}
 			}
 		}
-		return num>=1 ? save : "0";
+		return savedCount>=1 ? save : "0";
 	}
 	
 	public virtual void LoadScrollsFromSave(string s) {

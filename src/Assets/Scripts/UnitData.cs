@@ -23,8 +23,8 @@ public class UnitData
 	{
 		if (prefab == null) Init();
 		if (id < 0 || id >= UnitPrefabName.Length) return null;
-		GameObject monster = (GameObject) GameObject.Instantiate(prefab[id], pos, Quaternion.identity);
-		Unit output = monster.GetComponent(typeof(Unit)) as Unit;
+		GameObject go = (GameObject) GameObject.Instantiate(prefab[id], pos, Quaternion.identity);
+		Unit output = go.GetComponent(typeof(Unit)) as Unit;
 		output.HPfromLoad = condition * output.HP * output.count;
 		return output;
 	}

@@ -20,17 +20,17 @@ public class MaterialOffset : MonoBehaviour
 
 	public virtual void Calculate()
 	{
-		var position = (int) this.tile.z;
-		var position2 = 1f / this.tile.x;
-		var position3 = 1f / this.tile.y;
-		var position4 = new Vector2(position2 * (position % this.tile.x), 1 - position3 * (1 + Mathf.Floor(position / this.tile.x)));
-		renderer.sharedMaterial.SetTextureOffset("_MainTex", position4);
-		renderer.sharedMaterial.SetTextureScale("_MainTex", new Vector2(position2, position3));
-		position = (int) this.aTile.z;
-		position2 = 1f / this.aTile.x;
-		position3 = 1f / this.aTile.y;
-		position4 = new Vector2(position2 * (position % this.aTile.x), 1 - position3 * (1 + Mathf.Floor(position / this.aTile.x)));
-		renderer.sharedMaterial.SetTextureOffset("_AlphaTex", position4);
-		renderer.sharedMaterial.SetTextureScale("_AlphaTex", new Vector2(position2, position3));
+		var frame = (int) this.tile.z;
+		var cellWidth = 1f / this.tile.x;
+		var cellHeight = 1f / this.tile.y;
+		var offset = new Vector2(cellWidth * (frame % this.tile.x), 1 - cellHeight * (1 + Mathf.Floor(frame / this.tile.x)));
+		renderer.sharedMaterial.SetTextureOffset("_MainTex", offset);
+		renderer.sharedMaterial.SetTextureScale("_MainTex", new Vector2(cellWidth, cellHeight));
+		frame = (int) this.aTile.z;
+		cellWidth = 1f / this.aTile.x;
+		cellHeight = 1f / this.aTile.y;
+		offset = new Vector2(cellWidth * (frame % this.aTile.x), 1 - cellHeight * (1 + Mathf.Floor(frame / this.aTile.x)));
+		renderer.sharedMaterial.SetTextureOffset("_AlphaTex", offset);
+		renderer.sharedMaterial.SetTextureScale("_AlphaTex", new Vector2(cellWidth, cellHeight));
 	}
 }

@@ -57,6 +57,6 @@ public class MissionButton : MonoBehaviour
 
 	public virtual void Click()
 	{
-		transform.parent.parent.GetComponent<UI_Missions>().OpenDescripion(id);
+		transform.parent.parent.GetComponent<UI_Missions>().OpenDescription(id);
 	}
 }

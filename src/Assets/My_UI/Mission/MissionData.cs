@@ -7,7 +7,7 @@ public class MissionData : MonoBehaviour
 	public int saveID = 0;
 	private int stars;
 	public virtual string Previous() { return prev_scene_name; }
-	public virtual void SetPrevious(string a) { prev_scene_name = a; }
+	public virtual void SetPrevious(string previous) { prev_scene_name = previous; }
 	private string prev_scene_name = string.Empty;
 	public virtual int GetStars() { return stars; }
 	public virtual void SetStars(int s) { SetStars(s, false); }

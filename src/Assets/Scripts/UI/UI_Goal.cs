@@ -7,9 +7,9 @@ public class UI_Goal : MonoBehaviour
 
     public virtual void OnEnable ()
     {
-        var a = "t" + Player.currentMission + "_Goal";
-        if (Trl.Has(a))
-            text.text = Trl.Get(a);
+        var key = "t" + Player.currentMission + "_Goal";
+        if (Trl.Has(key))
+            text.text = Trl.Get(key);
         else
             text.text = Trl.Get("tGoalHuman");
     }

@@ -78,9 +78,9 @@ public class UI_House : MonoBehaviour {
             }
 
             if (!this.uPar.IsPreviousAvailable()) {
-                int previouse_upgrade = (int)this.uPar.previous;
+                int previousUpgrade = (int)this.uPar.previous;
                 this.textDescription.text = this.textDescription.text + "\n" + Trl.Get("tRequiredBuilding") + " " + Trl.Get("tUpgrade_" +
-                previouse_upgrade + "_H");
+                previousUpgrade + "_H");
             }
         }
 
@@ -121,16 +121,16 @@ public class UI_House : MonoBehaviour {
             this.textSoldier.text = Trl.Get("tUpgrade_" + index + "_U");
             this.textSoldier.gameObject.SendMessage("TextChanged");
             this.portrait.material = this.unit.portrait;
-            Unit unit = UnitLoader.FindUnitByUpgrade((eUpgrade)index, level);
-            if (unit) {
-                this.unit1Text.text = level + "\n" + unit.GetTextForUpgrades();
+            Unit levelUnit = UnitLoader.FindUnitByUpgrade((eUpgrade)index, level);
+            if (levelUnit) {
+                this.unit1Text.text = level + "\n" + levelUnit.GetTextForUpgrades();
             } else {
                 this.unit1Text.text = string.Empty;
             }
 
-            Unit lvlUp_unit = UnitLoader.FindUnitByUpgrade((eUpgrade)index, level + 1);
-            if (lvlUp_unit) {
-                this.unit2Text.text = (level + 1) + "\n" + lvlUp_unit.GetTextForUpgrades();
+            Unit nextLevelUnit = UnitLoader.FindUnitByUpgrade((eUpgrade)index, level + 1);
+            if (nextLevelUnit) {
+                this.unit2Text.text = (level + 1) + "\n" + nextLevelUnit.GetTextForUpgrades();
             } else {
                 this.unit2Text.text = string.Empty;
             }

@@ -9,7 +9,7 @@ public class UI_Missions : MonoBehaviour
 
 	private string mission;
 
-	public virtual void OpenDescripion(string id)
+	public virtual void OpenDescription(string id)
 	{
 		mission = id;
 		description.SetActive(true);

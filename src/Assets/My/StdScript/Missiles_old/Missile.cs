@@ -46,16 +46,16 @@ public class Missile : MonoBehaviour
 		damage = d;
 		attacker = a;
 
-		Vector3 h = t.transform.position;
-		h.y += 1;
+		Vector3 aim = t.transform.position;
+		aim.y += 1;
 
-		float l = Vector3.Magnitude(transform.position - h);
+		float l = Vector3.Magnitude(transform.position - aim);
 		flyTime = l / speed;
 		l -= 5;
 		if (l > 0) hMul = l * 0.3f;
 		time = 0;
-		this.h = 0;
-		transform.LookAt(h);
+		h = 0;
+		transform.LookAt(aim);
 		vspeed = transform.forward * speed;
 	}
 
