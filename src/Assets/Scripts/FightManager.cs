@@ -1197,9 +1197,4 @@ public class FightManager : MonoBehaviour
 			foreach (Unit u in ue)
 				u.SetParty ( eParty.player);
 	}
-	
-	public virtual void Main () 
-	{
-		
-	}
 }

@@ -33,8 +33,4 @@ public class MoveWater : MonoBehaviour
 			}
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

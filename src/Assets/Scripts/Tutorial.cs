@@ -256,8 +256,4 @@ public class Tutorial : MonoBehaviour
             yield return new WaitForSeconds(1);
         Application.LoadLevel("Tutorial");
     }
-
-    public virtual void Main ()
-    {
-    }
 }

@@ -199,16 +199,9 @@ public class MissionLogic : MonoBehaviour
 			}
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }
 
 [Serializable]
 public class MissionLogicEditor : MonoBehaviour
 {
-	public virtual void Main()
-	{
-	}
 }

@@ -308,8 +308,4 @@ public class MissionManager : MonoBehaviour
 		}
 		return result;
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -125,8 +125,4 @@ public class UI_ColorConfig : MonoBehaviour
         Player.SaveToDisk();
         TeamColors.UpdateColors();
     }
-
-    public virtual void Main ()
-    {
-    }
 }

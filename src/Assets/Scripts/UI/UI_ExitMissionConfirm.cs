@@ -13,8 +13,4 @@ public class UI_ExitMissionConfirm : MonoBehaviour
             text.text = Trl.Get("tExitMissionWarning");
         text.gameObject.SendMessage("TextChanged");
     }
-
-    public virtual void Main ()
-    {
-    }
 }

@@ -30,8 +30,4 @@ public class UI_Gem : MonoBehaviour
             text.text = string.Empty + Player.GetGems();
         }
     }
-
-    public virtual void Main ()
-    {
-    }
 }

@@ -13,8 +13,4 @@ public class UI_Goal : MonoBehaviour
         else
             text.text = Trl.Get("tGoalHuman");
     }
-
-    public virtual void Main ()
-    {
-    }
 }
