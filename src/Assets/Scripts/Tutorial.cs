@@ -56,7 +56,7 @@ public class Tutorial : MonoBehaviour
         CameraMove.locZoom = false;
         Message.Hide();
         while (Mission.turn < 1)
-            yield return new WaitForSeconds(0.300000f);
+            yield return new WaitForSeconds(0.3f);
         Dialogue.Show("tDT_3");
         while (Dialogue.IsOpen())
             yield return new WaitForSeconds(1);
@@ -66,7 +66,7 @@ public class Tutorial : MonoBehaviour
         Message.Show("tMT_3A");
         point[3].gameObject.SetActive(true);
         while (FightManager.selected != unit[0])
-            yield return new WaitForSeconds(0.500000f);
+            yield return new WaitForSeconds(0.5f);
         point[3].gameObject.SetActive(false);
         var pos = unit[0].pos;
         while (pos == unit[0].pos)
@@ -75,7 +75,7 @@ public class Tutorial : MonoBehaviour
                 Message.Show("tMT_3A");
             else
                 Message.Show("tMT_3B");
-            yield return new WaitForSeconds(0.500000f);
+            yield return new WaitForSeconds(0.5f);
         }
         Message.Hide();
         yield return new WaitForSeconds(1);
@@ -119,7 +119,7 @@ public class Tutorial : MonoBehaviour
         Message.Show("tMT_6");
         point[4].gameObject.SetActive(true);
         while (FightManager.selected != unit[1])
-            yield return new WaitForSeconds(0.500000f);
+            yield return new WaitForSeconds(0.5f);
         point[4].gameObject.SetActive(false);
         point[0].gameObject.SetActive(true);
         float dist = 100f;
@@ -129,7 +129,7 @@ public class Tutorial : MonoBehaviour
             var dv = unit[1].transform.position - point[0].position;
             dv.y = 0;
             dist = dv.magnitude;
-            yield return new WaitForSeconds(0.500000f);
+            yield return new WaitForSeconds(0.5f);
         }
         point[0].gameObject.SetActive(false);
         Message.Hide();
@@ -145,7 +145,7 @@ public class Tutorial : MonoBehaviour
         point[1].gameObject.SetActive(true);
         point[2].gameObject.SetActive(true);
         dist = 0;
-        while (dist < 1.800000f)
+        while (dist < 1.8f)
         {
             Message.Show("tMT_7");
             dist = 0;
@@ -163,7 +163,7 @@ public class Tutorial : MonoBehaviour
                 }
                 s += 2;
             }
-            yield return new WaitForSeconds(0.500000f);
+            yield return new WaitForSeconds(0.5f);
         }
         Message.Hide();
         point[1].gameObject.SetActive(false);

@@ -121,14 +121,14 @@ public class UI_House : MonoBehaviour {
             this.textSoldier.text = Trl.Get("tUpgrade_" + index + "_U");
             this.textSoldier.gameObject.SendMessage("TextChanged");
             this.portrait.material = this.unit.portrait;
-            Unit levelUnit = UnitLoader.FindUnitByUpgrade((eUpgrade)index, level);
+            Unit levelUnit = UnitLoader.FindUnitByUpgrade(this.upgrade, level);
             if (levelUnit) {
                 this.unit1Text.text = level + "\n" + levelUnit.GetTextForUpgrades();
             } else {
                 this.unit1Text.text = string.Empty;
             }
 
-            Unit nextLevelUnit = UnitLoader.FindUnitByUpgrade((eUpgrade)index, level + 1);
+            Unit nextLevelUnit = UnitLoader.FindUnitByUpgrade(this.upgrade, level + 1);
             if (nextLevelUnit) {
                 this.unit2Text.text = (level + 1) + "\n" + nextLevelUnit.GetTextForUpgrades();
             } else {
